@@ -293,13 +293,13 @@ public class CinemaHallPage : UIPage
         {
             tipStr = "{0}秒内自动返回竖版\n请登录!";
         }
-        MonoExtension.ActiveObj(tipPanel, 1 == accountStatus ? false : true);
+        MonoExtention.ActiveObj(tipPanel, 1 == accountStatus ? false : true);
         // The tip counts down from 10 seconds: after 3.4 seconds FloorToInt gives 3, so the text
         // shows 7, and when the timer ends the page returns to the Start scene.
         int totalTime = 10;
         Timer.Register(totalTime, () =>
         {
-            MonoExtension.ActiveObj(tipPanel, false);
+            MonoExtention.ActiveObj(tipPanel, false);
             SceneController.LoadScene("Start");
         }, (time) =>
         {

@@ -887,7 +887,7 @@ public class InteractivePlayerManager : MonoBehaviour
     public void Play()
     {
         // The third argument starts playback at once; OnReady then pauses it at the first frame.
-        player.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, Constant.selectedVideoData.selectedUrl, true);
+        player.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, AppConst.selectedVideoData.selectedUrl, true);
     }
 
     //播放器准备完毕，回到选角
@@ -929,7 +929,7 @@ public class InteractivePlayerManager : MonoBehaviour
 
         player.CloseVideo();
         //自由漫步
-        if (Constant.selectedVideoData.targetSceneID == 1)
+        if (AppConst.selectedVideoData.targetSceneID == 1)
         {
             Singleton<SceneController>.Instance.LoadSceneFadeInOut("MainUI");
         }

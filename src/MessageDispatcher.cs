@@ -31,6 +31,16 @@ public class MessageDispatcher {
         return true;
     }
 
+    public bool RegisterHandler(Protocal msgId, Action<string> handler)
+    {
+        return RegisterHandler((int)msgId, handler);
+    }
+
+    public bool UnregisterHandler(Protocal msgId)
+    {
+        return UnregisterHandler((int)msgId);
+    }
+
     /**
      * Remove register
      */

@@ -8,7 +8,6 @@ using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using LogUtil = Galrinex.VrPlayer.LogUtil;
 
 /// <summary>
 /// Page with two tabs, cached downloads and local videos. Each tab shows eight items per page and a

@@ -63,15 +63,15 @@ public class NetworkManager:Singleton<NetworkManager>{
     public void ConnectSocket(){
         string json=JsonUtility.ToJson(UserDataProxy.Instance.Model);
 		LogUtil.Log("ConnectSocket-------------> userData: "+json);
-		Device.BaseDevice.GetDevice().InitServer(json,"Singleton","Receive", "203.0.113.10");
+		Galrinex.VrPlayer.Device.BaseDevice.GetDevice().InitServer(json,"Singleton","Receive", "203.0.113.10");
     }
 
 	public void DisconnectSocket(){
-		Device.BaseDevice.GetDevice().StopServer();
+		Galrinex.VrPlayer.Device.BaseDevice.GetDevice().StopServer();
 	}
     public void Send(Protocal proto,string msg)
     {
-        Device.BaseDevice.GetDevice().Send((int)proto, msg);
+        Galrinex.VrPlayer.Device.BaseDevice.GetDevice().Send((int)proto, msg);
     }
     void OnApplicationQuit(){
         DisconnectSocket();

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.EventSystems;
-using GoogleVR.HelloVR;
 
 public class PlayerCinema2dPage : BasePlayerUIPage
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Belvator;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.SDK;
 using Galrinex.VrPlayer.Device;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Google.ProtocolBuffers;
 using Galrinex.VrPlayer.Model;
 using Galrinex.VrPlayer.Protocol;
 using Galrinex.VrPlayer.UI;

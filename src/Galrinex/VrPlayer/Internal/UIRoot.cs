@@ -4,12 +4,12 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using CurvedUI;
 
-namespace PribeZa.UI
+namespace Galrinex.VrPlayer.Internal
 {
     /// <summary>
     /// 管理界面根节点，创建并获取界面跟节点
     /// </summary>
-    public class TTUIRoot : MonoBehaviour
+    public class UIRoot : Singleton<UIRoot>
     {
 
         #region member
@@ -21,19 +21,13 @@ namespace PribeZa.UI
         #region interface
 
         /// <summary>
-        /// Created on first access to Instance; OnDestroy clears it, so the next access builds a
-        /// new hierarchy.
+        /// Created on first access to Instance, on a GameObject named "UIRoot"; it belongs to the
+        /// scene, so after a scene load the next access builds a new hierarchy.
         /// </summary>
-        private static TTUIRoot instance = null;
-        public static TTUIRoot Instance
+        protected override void Awake()
         {
-            get {
-                if (instance == null)
-                {
-                    InitRoot();
-                }
-                return instance;
-            }
+            base.Awake();
+            InitRoot();
         }
 
         public Transform Root { get; private set; }
@@ -73,8 +67,7 @@ namespace PribeZa.UI
         }
         void OnDestroy()
         {
-            instance = null;
-            TTUIPage.Clear();
+            UIManager.Clear();
         }
         void UpdateRoot()
         {
@@ -203,6 +196,33 @@ namespace PribeZa.UI
 
         #endregion
 
+        /// <summary>
+        /// Parents a page under the root of its type: 2D pages under NormalRoot, world pages under
+        /// WorldRoot, pages that follow the head's yaw under Follow3DRoot and pages that trace the
+        /// head under Fixed3DRoot. The page keeps its local layout.
+        /// </summary>
+        public void SetRoot(Transform page, UIType type)
+        {
+            Transform parent;
+            switch (type)
+            {
+                case UIType.Root2D:
+                    parent = NormalRoot;
+                    break;
+                case UIType.Follow3D:
+                    parent = Follow3DRoot;
+                    break;
+                case UIType.Trace3D:
+                case UIType.Fixed3D:
+                    parent = Fixed3DRoot;
+                    break;
+                default:
+                    parent = Root3D;
+                    break;
+            }
+            page.SetParent(parent, false);
+        }
+
         #region implement
 
         static void InitRoot()
@@ -212,10 +232,9 @@ namespace PribeZa.UI
 
         static void CreateRoot()
         {
-            GameObject rootObj = new GameObject("UIRoot");
+            GameObject rootObj = instance.gameObject;
             rootObj.layer = LayerMask.NameToLayer("UI");
-            // Every root property is assigned onto this new component.
-            instance = rootObj.AddComponent<TTUIRoot>();
+            // Every root property is assigned onto this component.
             rootObj.transform.localScale = Vector3.one;
             instance.Root = rootObj.transform;
             CreateRoot2D();
@@ -233,7 +252,7 @@ namespace PribeZa.UI
             canvas.pixelPerfect = true;
             CanvasScaler canvasScaler = obj.AddComponent<CanvasScaler>();
             canvasScaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
-            canvasScaler.referenceResolution = Constant.defaultResolution;
+            canvasScaler.referenceResolution = AppConst.defaultResolution;
             // Expand scales to the smaller screen-to-reference ratio, so the whole reference area
             // stays visible.
             canvasScaler.screenMatchMode = CanvasScaler.ScreenMatchMode.Expand;
@@ -243,20 +262,20 @@ namespace PribeZa.UI
 
         static void CreateRoot3D()
         {
-            GameObject obj = new GameObject("Root3D");
+            GameObject obj = new GameObject("WorldRoot");
             obj.transform.SetParent(instance.Root);
             // One canvas unit is 0.0018 world units. A width of defaultResolution.x * 2.5 becomes
             // defaultResolution.x * 0.0045 in the world.
             obj.transform.localScale = new Vector3(0.0018f, 0.0018f, 0.0018f);
             RectTransform rt = obj.AddComponent<RectTransform>();
-            rt.sizeDelta = Constant.defaultResolution * 2.5f;
+            rt.sizeDelta = AppConst.defaultResolution * 2.5f;
             instance.Root3D = obj.transform;
             Canvas canvas = obj.AddComponent<Canvas>();
             canvas.renderMode = RenderMode.WorldSpace;
             CanvasScaler canvasScaler = obj.AddComponent<CanvasScaler>();
             GraphicRaycaster graphicRaycaster = obj.AddComponent<GraphicRaycaster>();
 
-            if (TTUIRoot.IsCurvedUI)
+            if (UIRoot.IsCurvedUI)
             {
                 CurvedUISettings curvedUI = obj.AddComponent<CurvedUISettings>();
                 curvedUI.Shape = CurvedUISettings.CurvedUIShape.CYLINDER;

@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The video being played: the play record from the server plus where it came from.
+/// </summary>
+[Serializable]
+public class VideoData
+{
+    public string id;
+    public string name;
+    public string sd_url;
+    public string hd_url;
+    public string uhd_url;
+    /// <summary>
+    /// Layout name such as "vr" or "2d_common"; GetVideoType maps it.
+    /// </summary>
+    public string type;
+    public string scripts;
+    public bool is_interaction;
+    public Advertisement ad;
+
+    public string videoSetID;
+    public string imgURL;
+    public string info;
+    public bool isLocal;
+    public Definition definition;
+    /// <summary>
+    /// 1 returns to MainUI after playing, 0 to Start.
+    /// </summary>
+    public int targetSceneID;
+
+    /// <summary>
+    /// The URL of the chosen definition.
+    /// </summary>
+    public string selectedUrl
+    {
+        get
+        {
+            switch (definition)
+            {
+                case Definition.UHD:
+                    return uhd_url;
+                case Definition.HD:
+                    return hd_url;
+                default:
+                    return sd_url;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Unknown or empty names count as a panorama, as the download list does.
+    /// </summary>
+    public VideoType GetVideoType()
+    {
+        switch (type)
+        {
+            case "vr_letf_right":
+                return VideoType.LeftRight360;
+            case "vr_top_bottom":
+                return VideoType.TopBottom360;
+            case "180_left_right":
+                return VideoType.LeftRight180;
+            case "180_top_bottom":
+                return VideoType.TopBottom180;
+            case "3d_left_right":
+                return VideoType.LeftRight3D;
+            case "3d_top_bottom":
+                return VideoType.TopBottom3D;
+            case "2d_common":
+                return VideoType.Common2D;
+            case "2d_cinema":
+                return VideoType.Cinema2D;
+            default:
+                return VideoType.Panorama;
+        }
+    }
+}
+
+/// <summary>
+/// Pre-roll ad of a play record: played first when its type is the video's type.
+/// </summary>
+[Serializable]
+public class Advertisement
+{
+    public string type;
+    public string resource;
+}
+
+/// <summary>
+/// What a list item hands to the details page and to the statistics.
+/// </summary>
+public class HomeToDetailsData
+{
+    public string videoId;
+    public string vSetId;
+    public string title;
+    public string imgURL;
+    public string info;
+    public string director;
+    public string actors;
+    public Texture2D videoImg;
+    public Galrinex.VrPlayer.Model.Tag[] tags;
+    public bool isRecommand;
+}
