@@ -6,7 +6,11 @@ using UnityEngine;
 /// </summary>
 public static class AppConst
 {
-    public static VideoData selectedVideoData;
+    /// <summary>
+    /// Nothing is selected at the start; a player left before anything was played (the live
+    /// cinema) returns to the menu, scene 1.
+    /// </summary>
+    public static VideoData selectedVideoData = new VideoData { targetSceneID = 1 };
     public static StatisticsModel statisticsData;
 
     /// <summary>

@@ -510,15 +510,15 @@ public class PanoramaPage : UIPage
                 {
                     LogUtil.Log(n);
                     caId = channelListData.data[channelListData.data.Length-1].id.ToString();
-                    RequestChildTitlelList(caId);
                     AppConst.panoID =caId;
+                    RequestChildTitlelList(caId);
                 }
                 else
                 {
                         caId = channelListData.data[n].id.ToString();
                     LogUtil.Log(caId);
-                    RequestChildTitlelList(caId);
                     AppConst.panoID = caId;
+                    RequestChildTitlelList(caId);
                 }
 
 

@@ -48,7 +48,7 @@ public class SelectTypePage : UIPage
 			{
 				gameObject.SetActive(false);
 			}
-			Text[] componentsInChildren = gameObject.GetComponentsInChildren<Text>();
+			Text[] componentsInChildren = gameObject.GetComponentsInChildren<Text>(true);
 			componentsInChildren[0].text = Utils.ParseVideoTypeName(videoType);
 		}
 	}

@@ -151,28 +151,62 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab's layout, where one ships, lists child paths in the prefab's order, one a line:
-        /// "-" before a path makes the object start inactive, ": Type, Type" after it adds components.</summary>
+        /// "-" before a path makes the object start inactive, "+" makes its Toggle start on, ": Type, Type"
+        /// after it adds components, "> Child, Child" shows those children while the pointer is over it
+        /// (the prefab's EventTrigger). "{0..3}" in a line repeats it for each number.</summary>
         static void ApplyLayout(GameObject prefab, string[] lines)
         {
             foreach (string raw in lines)
             {
-                string line = raw.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
-                bool inactive = line.StartsWith("-");
-                if (inactive) line = line.Substring(1).Trim();
-                string[] parts = line.Split(':');
-                Transform t = prefab.transform.Find(parts[0].Trim());
-                if (parts.Length > 1)
-                {
-                    foreach (string typeName in parts[1].Split(','))
-                    {
-                        Type type = FindComponentType(typeName.Trim());
-                        if (type == null) throw new UnityException("Unknown component " + typeName + " in layout of " + prefab.name);
-                        t.gameObject.GetComponent(type);
-                    }
-                }
-                if (inactive) t.gameObject.SetActive(false);
+                string trimmed = raw.Trim();
+                if (trimmed.Length == 0 || trimmed.StartsWith("#")) continue;
+                foreach (string line in Expand(trimmed)) ApplyLine(prefab, line);
             }
+        }
+
+        static IEnumerable<string> Expand(string line)
+        {
+            int open = line.IndexOf('{');
+            if (open < 0)
+            {
+                yield return line;
+                yield break;
+            }
+            int close = line.IndexOf('}', open);
+            string[] range = line.Substring(open + 1, close - open - 1).Split(new[] { ".." }, StringSplitOptions.None);
+            for (int i = int.Parse(range[0]); i <= int.Parse(range[1]); i++)
+            {
+                foreach (string expanded in Expand(line.Substring(0, open) + i + line.Substring(close + 1))) yield return expanded;
+            }
+        }
+
+        static void ApplyLine(GameObject prefab, string line)
+        {
+            bool inactive = line.StartsWith("-");
+            bool on = line.StartsWith("+");
+            if (inactive || on) line = line.Substring(1).Trim();
+            string[] hover = line.Split('>');
+            string[] parts = hover[0].Split(':');
+            Transform t = prefab.transform.Find(parts[0].Trim());
+            if (parts.Length > 1)
+            {
+                foreach (string typeName in parts[1].Split(','))
+                {
+                    Type type = FindComponentType(typeName.Trim());
+                    if (type == null) throw new UnityException("Unknown component " + typeName + " in layout of " + prefab.name);
+                    t.gameObject.GetComponent(type);
+                }
+            }
+            if (hover.Length > 1)
+            {
+                EventSystems.EventTrigger trigger = t.gameObject.GetComponent<EventSystems.EventTrigger>();
+                foreach (string child in hover[1].Split(','))
+                {
+                    trigger.Reveal(child.Trim());
+                }
+            }
+            if (on) t.gameObject.GetComponent<UI.Toggle>().SetIsOnWithoutNotify(true);
+            if (inactive) t.gameObject.SetActive(false);
         }
 
         static Type FindComponentType(string name)

@@ -59,6 +59,20 @@ namespace UnityEngine
             return AllObjects().Where(o => o.transform.parent == null);
         }
 
+        /// <summary>A blank scene object standing for one the scene holds: code finding children or
+        /// components under it gets them made, as under a placeholder prefab.</summary>
+        public static GameObject Placeholder(string name)
+        {
+            GameObject go = new GameObject(name, false);
+            go.isPlaceholder = true;
+            return go;
+        }
+
+        public static bool IsPlaceholder(GameObject go)
+        {
+            return go.isPlaceholder;
+        }
+
         /// <summary>Runs an action on the main thread at the start of the next frame; safe from any thread.</summary>
         public static void Post(Action action)
         {

@@ -152,6 +152,10 @@ namespace UnityEngine
                     {
                         value = Activator.CreateInstance(value.GetType());
                     }
+                    else if (value is System.Collections.IList && value.GetType().IsGenericType)
+                    {
+                        value = Activator.CreateInstance(value.GetType(), value);
+                    }
                     f.SetValue(to, value);
                 }
             }

@@ -115,6 +115,18 @@ namespace UnityEngine.EventSystems
         }
 
         List<Entry> entries = new List<Entry>();
+        List<string> revealed = new List<string>();
+
+        /// <summary>What a prefab wires in the editor: the child shown while the pointer is over this object.</summary>
+        internal void Reveal(string child)
+        {
+            revealed.Add(child);
+        }
+
+        void SetRevealed(bool active)
+        {
+            foreach (string child in revealed) transform.Find(child).gameObject.SetActive(active);
+        }
 
         public List<Entry> triggers
         {
@@ -133,8 +145,8 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnPointerEnter(PointerEventData eventData) { SetRevealed(true); Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { SetRevealed(false); Execute(EventTriggerType.PointerExit, eventData); }
         public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
         public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
         public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }

@@ -83,10 +83,15 @@ namespace Galrinex.VrPlayer.Internal
 
         /// <summary>
         /// Builds the page's object on first show (or after a scene load destroyed it), keeps new
-        /// data, then activates it and refreshes it.
+        /// data, then activates it and refreshes it. A page already shown is refreshed again only
+        /// when new data comes with it.
         /// </summary>
         internal void Show(object pageData)
         {
+            if (isActive() && pageData == null)
+            {
+                return;
+            }
             if (gameObject == null)
             {
                 GameObject prefab = Resources.Load<GameObject>(uiPath);
