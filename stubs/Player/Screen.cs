@@ -68,6 +68,11 @@ namespace VrPlayer.Player
                 sb.AppendFormat("video {0} {1:F1}/{2:F1}s {3}{4}", mp.m_VideoPath, c.GetCurrentTimeMs() / 1000f,
                     mp.Info.GetDurationMs() / 1000f, state, c.IsMuted() ? " muted" : string.Empty).AppendLine();
             }
+            foreach (GameObject root in EngineLoop.RootObjects())
+            {
+                RawImage screen = root.GetComponent<RawImage>();
+                if (root.activeInHierarchy && screen != null && screen.texture != null) sb.Append("layout ").Append(root.name).AppendLine();
+            }
             foreach (GameObject top in Tops())
             {
                 sb.Append("== ").Append(top.name).AppendLine();

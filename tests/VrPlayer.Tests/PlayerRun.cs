@@ -17,6 +17,8 @@ namespace VrPlayer.Tests
 
         public readonly string Data = Path.Combine(Path.GetTempPath(), "vrplayer-test-" + Guid.NewGuid().ToString("N"));
         public readonly StandInServer Server;
+        /// <summary>Where the program's HTTP requests go; the server stand-in unless a test points it elsewhere.</summary>
+        public string HttpBase;
         readonly bool ownServer;
 
         public PlayerRun(string userJson = SignedIn, StandInServer server = null)
@@ -25,6 +27,7 @@ namespace VrPlayer.Tests
             if (userJson != null) File.WriteAllText(Path.Combine(Data, "user.json"), userJson);
             ownServer = server == null;
             Server = server ?? StandInServer.Start();
+            HttpBase = Server.HttpBase;
         }
 
         /// <summary>A run that has already walked the first-use guide.</summary>
@@ -51,7 +54,7 @@ namespace VrPlayer.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = Data
             };
-            info.Environment["VRPLAYER_SERVER"] = Server.HttpBase;
+            info.Environment["VRPLAYER_SERVER"] = HttpBase;
             info.Environment["VRPLAYER_ROOM"] = Server.RoomAddress;
             info.Environment["VRPLAYER_DATA"] = Data;
             using (Process p = Process.Start(info))
