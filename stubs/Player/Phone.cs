@@ -147,8 +147,9 @@ namespace VrPlayer.Player
         {
             foreach (Dictionary<string, string> d in Downloads())
             {
-                string remote, local;
-                if (d.TryGetValue("url", out remote) && remote == url && d.TryGetValue("localurl", out local) && File.Exists(local)) return local;
+                string remote, local, state, finish;
+                if (d.TryGetValue("url", out remote) && remote == url && d.TryGetValue("curState", out state) && d.TryGetValue("FINISH", out finish)
+                    && state == finish && d.TryGetValue("localurl", out local) && File.Exists(local)) return local;
             }
             return string.Empty;
         }
