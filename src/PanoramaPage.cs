@@ -344,6 +344,8 @@ public class PanoramaPage : UIPage
         }
         else
         {
+            // The last toggle shows only the last of two or more sub-channels (set in the loop).
+            toggleChildList[toggleChildList.Count - 1].gameObject.SetActive(false);
             for (int i = 0; i < toggleChildList.Count - 1; i++)
         {
             if (i < childListData.data.Length)
