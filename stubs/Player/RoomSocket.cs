@@ -90,7 +90,7 @@ namespace VrPlayer.Player
         void Open(bool again)
         {
             string[] hostPort = address.Split(':');
-            TcpClient c = new TcpClient();
+            TcpClient c = new TcpClient { NoDelay = true };
             try
             {
                 c.Connect(hostPort[0], int.Parse(hostPort[1]));

@@ -129,6 +129,9 @@ namespace VrPlayer.Server
                 TcpClient client;
                 try { client = await listener.AcceptTcpClientAsync(); }
                 catch (Exception) { return; }
+                // Lines go out at once: with Nagle's wait a second line (the chat after its
+                // answer) lagged ~40 ms behind the first while the player's frames ran on.
+                client.NoDelay = true;
                 Session s = new Session { Client = client, Writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) };
                 lock (gate)
                 {
@@ -298,9 +301,10 @@ namespace VrPlayer.Server
             foreach (Session other in sessions.Where(x => x.Room != null && x.User.id == userId).ToList()) Leave(other, outbox);
         }
 
+        /// <summary>Each session's lines of one request go out in one write, so they arrive together.</summary>
         private static void Deliver(List<(Session to, string line)> outbox)
         {
-            foreach ((Session to, string line) in outbox) to.Send(line);
+            foreach (IGrouping<Session, string> lines in outbox.GroupBy(x => x.to, x => x.line)) lines.Key.Send(string.Join("\n", lines));
         }
 
         private HallState HallAt(string index)

@@ -260,8 +260,42 @@ namespace UnityEngine
             {
                 CloneTree(child.gameObject, t);
             }
-            if (parent == null && copy.activeInHierarchy) copy.Propagate(true);
+            if (parent == null)
+            {
+                Remap(original, copy);
+                if (copy.activeInHierarchy) copy.Propagate(true);
+            }
             return copy;
+        }
+
+        /// <summary>As Unity does, a copied field that refers to an object inside the original tree
+        /// refers to its copy (e.g. an item's Text fields on a cloned list row).</summary>
+        static void Remap(GameObject original, GameObject copy)
+        {
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            Pair(original, copy, map);
+            foreach (object c in map.Values)
+            {
+                if (!(c is Component) || c is Transform) continue;
+                for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                {
+                    foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        object value = f.GetValue(c), mapped;
+                        if (value is Object && !f.IsInitOnly && map.TryGetValue(value, out mapped)) f.SetValue(c, mapped);
+                    }
+                }
+            }
+        }
+
+        static void Pair(GameObject original, GameObject copy, Dictionary<object, object> map)
+        {
+            map[original] = copy;
+            map[original.transform] = copy.transform;
+            List<Component> from = original.components.Where(x => !(x is Transform) && !x.destroyed).ToList();
+            List<Component> to = copy.components.Where(x => !(x is Transform)).ToList();
+            for (int i = 0; i < from.Count; i++) map[from[i]] = to[i];
+            for (int i = 0; i < original.transform.children.Count; i++) Pair(original.transform.children[i].gameObject, copy.transform.children[i].gameObject, map);
         }
     }
 }

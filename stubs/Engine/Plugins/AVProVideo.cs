@@ -182,7 +182,9 @@ namespace RenderHeads.Media.AVProVideo
                 if (!File.Exists(file)) return null;
                 return live ? 0f : DefaultDurationMs;
             }
-            if (uri.Scheme != "http" && uri.Scheme != "https") return null;
+            // The content server stands in for the stream servers too: rtmp and rtsp are asked there over HTTP.
+            if (uri.Scheme == "rtmp" || uri.Scheme == "rtsp") path = "http://" + uri.Authority + uri.PathAndQuery;
+            else if (uri.Scheme != "http" && uri.Scheme != "https") return null;
             try
             {
                 using (HttpResponseMessage r = await client.GetAsync(WWW.Resolve(path), HttpCompletionOption.ResponseHeadersRead))
