@@ -229,8 +229,8 @@ public class Player2DPage:BasePlayerUIPage
         {
             AppConst.statisticsData.play_full = true;
         }
-        RecordPlayTime(AppConst.selectedVideoData.videoSetID, -1.0f);
         ShowRecommendContent();
+        RecordPlayTime(AppConst.selectedVideoData.videoSetID, -1.0f);
     }
     void SaveStartTime()
     {

@@ -140,13 +140,13 @@ public class Player3DPage : BasePlayerUIPage
 
     void OnFinishedPlaying()
     {
-        // -1 records the video as watched to the end.
-        RecordPlayTime(AppConst.selectedVideoData.videoSetID, -1f);
         if (AppConst.statisticsData != null)
         {
             AppConst.statisticsData.play_full = true;
         }
         ShowRecommendContent();
+        // -1 records the video as watched to the end; after the way back, which records the position.
+        RecordPlayTime(AppConst.selectedVideoData.videoSetID, -1f);
     }
 
     void SetPlaying(bool isPlaying)

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A related video on Recommend2DPage and Recommend3DPage: its cover, and on the 2D page also its
-/// title, description and video type. Playing it goes through DetailsPlay, with VR mode set for
-/// the player that opens next.
+/// title, description and video type. Playing it goes through DetailsPlay; from the 3D page the
+/// player opens in the headset view.
 /// </summary>
 public class RecommendItem : CoverItem
 {
@@ -52,7 +52,7 @@ public class RecommendItem : CoverItem
 
     public void OnClickToPlay(bool is3D)
     {
-        BaseVRModule.SetupVRModule().EnableVR(is3D);
+        MediaPlayerManager.playInVR = is3D;
         new DetailsPlay().Play(ItemData, CacheImage);
     }
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Galrinex.VrPlayer.Internal;
 
 /// <summary>
 /// Changes scenes; LoadSceneFadeInOut lets the view fade out for a moment first.
@@ -18,6 +19,7 @@ public class SceneController : Singleton<SceneController>
     public static void LoadScene(string sceneName)
     {
         LogUtil.Log("LoadScene:", sceneName);
+        UIManager.Clear();
         SceneManager.LoadScene(sceneName);
     }
 

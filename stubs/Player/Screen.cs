@@ -71,18 +71,43 @@ namespace VrPlayer.Player
             foreach (GameObject top in Tops())
             {
                 sb.Append("== ").Append(top.name).AppendLine();
-                foreach (Transform child in top.transform) Describe(child, string.Empty, sb);
+                Vector2 canvas = ScreenCanvas(top.transform);
+                foreach (Transform child in top.transform) Describe(child, string.Empty, sb, Vector2.zero, canvas);
             }
             return sb.ToString();
         }
 
-        static void Describe(Transform t, string prefix, StringBuilder sb)
+        /// <summary>The size of the screen-space canvas (UIRoot's Root2D) a page is on, or zero for the world-space ones.</summary>
+        static Vector2 ScreenCanvas(Transform page)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            for (Transform t = page.parent; t != null; t = t.parent)
+            {
+                if (t.name != "Root2D") continue;
+                foreach (CanvasScaler scaler in t.GetComponents<CanvasScaler>()) return scaler.referenceResolution;
+            }
+            return Vector2.zero;
+        }
+
+        /// <summary>What is not seen though active: under a faded-out CanvasGroup, or (on the screen-space canvas)
+        /// placed wholly beside the canvas, as a guide's next page waits until it slides in.</summary>
+        static bool Unseen(Transform t, Vector2 offset, Vector2 canvas)
+        {
+            foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+            {
+                if (group.alpha <= 0f) return true;
+            }
+            Vector2 size = ((RectTransform)t).sizeDelta;
+            return canvas.x > 0f && (Mathf.Abs(offset.x) >= (canvas.x + size.x) / 2f || Mathf.Abs(offset.y) >= (canvas.y + size.y) / 2f);
+        }
+
+        static void Describe(Transform t, string prefix, StringBuilder sb, Vector2 offset, Vector2 canvas)
+        {
+            offset += (Vector2)t.localPosition;
+            if (!t.gameObject.activeInHierarchy || Unseen(t, offset, canvas)) return;
             string path = prefix + t.name;
             string state = State(t.gameObject);
             if (state.Length > 0 || t.childCount == 0) sb.Append("  ").Append(path).Append(state).AppendLine();
-            foreach (Transform c in t) Describe(c, path + "/", sb);
+            foreach (Transform c in t) Describe(c, path + "/", sb, offset, canvas);
         }
 
         static string State(GameObject go)
@@ -122,9 +147,11 @@ namespace VrPlayer.Player
             {
                 if (top.name != parts[0] && top.name != parts[0] + "(Clone)") continue;
                 Transform t = top.transform;
+                Vector2 canvas = ScreenCanvas(t), offset = Vector2.zero;
                 for (int i = 1; t != null && i <= parts.Length; i++)
                 {
-                    if (!t.gameObject.activeInHierarchy) break;
+                    if (i > 1) offset += (Vector2)t.localPosition;
+                    if (!t.gameObject.activeInHierarchy || (i > 1 && Unseen(t, offset, canvas))) break;
                     onTheWay(t.gameObject);
                     if (i == parts.Length) return t.gameObject;
                     t = Child(t, parts[i]);

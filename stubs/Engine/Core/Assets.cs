@@ -153,7 +153,8 @@ namespace UnityEngine
         /// <summary>A prefab's layout, where one ships, lists child paths in the prefab's order, one a line:
         /// "-" before a path makes the object start inactive, "+" makes its Toggle start on, ": Type, Type"
         /// after it adds components, "> Child, Child" shows those children while the pointer is over it
-        /// (the prefab's EventTrigger). "{0..3}" in a line repeats it for each number.</summary>
+        /// (the prefab's EventTrigger), "@ X" places it at local x = X (e.g. a guide's next page waiting
+        /// beside the screen). "{0..3}" in a line repeats it for each number.</summary>
         static void ApplyLayout(GameObject prefab, string[] lines)
         {
             foreach (string raw in lines)
@@ -185,6 +186,8 @@ namespace UnityEngine
             bool inactive = line.StartsWith("-");
             bool on = line.StartsWith("+");
             if (inactive || on) line = line.Substring(1).Trim();
+            string[] at = line.Split('@');
+            line = at[0];
             string[] hover = line.Split('>');
             string[] parts = hover[0].Split(':');
             Transform t = prefab.transform.Find(parts[0].Trim());
@@ -205,6 +208,7 @@ namespace UnityEngine
                     trigger.Reveal(child.Trim());
                 }
             }
+            if (at.Length > 1) t.localPosition = new Vector3(float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture), t.localPosition.y, t.localPosition.z);
             if (on) t.gameObject.GetComponent<UI.Toggle>().SetIsOnWithoutNotify(true);
             if (inactive) t.gameObject.SetActive(false);
         }

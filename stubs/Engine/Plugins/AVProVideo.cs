@@ -1,8 +1,9 @@
 // Stand-in for the AVPro Video plug-in's MediaPlayer. Nothing is decoded: opening a path that exists
 // (a local file, or a URL that answers 200 through VRPLAYER_SERVER) raises MetaDataReady, ReadyToPlay,
-// Started and FirstFrameReady, then the video plays in game time to FinishedPlaying; a path that
-// can't be opened raises the Error event. The length comes from the server's X-Duration-Ms header;
-// a local file, or a reply without it, lasts DefaultDurationMs; live streams (rtmp, .m3u8, .flv) never end.
+// Started and FirstFrameReady (once a video), then the video plays in game time to FinishedPlaying; a
+// path that can't be opened (missing, or an empty file) raises the Error event. The length comes from
+// the server's X-Duration-Ms header; a local file, or a reply without it, lasts DefaultDurationMs; live
+// streams (rtmp, .m3u8, .flv) never end.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -179,7 +180,7 @@ namespace RenderHeads.Media.AVProVideo
             if (!Uri.TryCreate(path, UriKind.Absolute, out uri) || uri.Scheme == "file")
             {
                 string file = uri != null ? uri.LocalPath : path;
-                if (!File.Exists(file)) return null;
+                if (!File.Exists(file) || new FileInfo(file).Length == 0) return null;
                 return live ? 0f : DefaultDurationMs;
             }
             if (uri.Scheme != "http" && uri.Scheme != "https") return null;
@@ -209,6 +210,7 @@ namespace RenderHeads.Media.AVProVideo
             bool autoPlay;
             bool playing;
             bool finished;
+            bool started;
             bool firstFramePending;
             bool muted;
             bool looping;
@@ -232,7 +234,7 @@ namespace RenderHeads.Media.AVProVideo
             internal void Close()
             {
                 opening = null;
-                opened = playing = finished = firstFramePending = false;
+                opened = playing = finished = started = firstFramePending = false;
                 timeMs = durationMs = 0f;
             }
 
@@ -283,10 +285,11 @@ namespace RenderHeads.Media.AVProVideo
                     finished = false;
                     timeMs = 0f;
                 }
-                bool firstStart = !playing && timeMs == 0f;
                 playing = true;
-                if (firstStart)
+                // Started and FirstFrameReady come once for each video opened, not on every play from 0.
+                if (!started)
                 {
+                    started = true;
                     firstFramePending = true;
                     owner.Raise(MediaPlayerEvent.EventType.Started, ErrorCode.None);
                 }

@@ -86,13 +86,22 @@ namespace Galrinex.VrPlayer.Internal
         }
 
         /// <summary>
-        /// Forgets every page; UIRoot calls it when its scene is unloaded and the pages' objects
-        /// go with it.
+        /// Forgets every page; the scene change calls it before the pages' objects go with their
+        /// scene, and UIRoot when it is destroyed. Pages still shown are hidden first, so they drop
+        /// what they subscribed to (the Escape key, the player's events); with the stack already
+        /// empty, a page closed by another's Hide brings no page back.
         /// </summary>
         public static void Clear()
         {
-            pages.Clear();
             stack.Clear();
+            foreach (UIPage page in new List<UIPage>(pages.Values))
+            {
+                if (page.isActive())
+                {
+                    page.Hide();
+                }
+            }
+            pages.Clear();
         }
     }
 }
