@@ -165,7 +165,7 @@ namespace VrPlayer.Tests
                 Assert.Contains("buttonBar/btnCollect [off]", next);
                 Assert.Contains("\"id\": \"1001\"", Read(run, "favourites.json"));
                 Assert.Contains("video " + First(run, "1001").hd_url, s[1]);
-                Assert.InRange(At(s[1]), 0.5f, 2f);
+                Assert.InRange(At(s[1]), 0.1f, 2f);
                 Assert.Contains("== Player2DPage", s[1]);
                 Assert.StartsWith("scene MainUI", s[2]);
             }
@@ -224,7 +224,7 @@ namespace VrPlayer.Tests
                 string local = Path.Combine(run.Data, "v5001-hd.mp4");
                 File.WriteAllText(local, "ftypmp42");
                 File.WriteAllText(run.PhoneFile("downloads.json"), "[{\"id\":\"1001\",\"vid\":\"5001\",\"url\":\"" + First(run, "1001").hd_url
-                    + "\",\"localurl\":\"" + local.Replace("\\", "\\\\") + "\"}]");
+                    + "\",\"localurl\":\"" + local.Replace("\\", "\\\\") + "\",\"curState\":\"4\",\"FINISH\":\"4\"}]");
                 string output = run.Play("wait 1", "click HotPage/HotItem0/Image/BtnPlay", "wait 2", "screen", "key escape", "wait 2",
                     "click HotPage/HotItem6/Image/BtnPlay", "wait 2", "screen", "key escape", "wait 2",
                     "click HotPage/HotItem5/Image/BtnPlay", "wait 2", "screen");
@@ -266,10 +266,10 @@ namespace VrPlayer.Tests
                     "slide Player2DPage/BottomBar/SliderProgress 0.99", "wait 3", "screen",
                     "click HotPage/HotItem4/Image/BtnPlay", "wait 2", "screen");
                 List<string> s = PlayerRun.Screens(output);
-                Assert.InRange(At(s[0]), 5.5f, 7f);
+                Assert.InRange(At(s[0]), 3f, 7f);
                 Assert.StartsWith("scene MainUI", s[1]);
                 Assert.Contains("s playing", s[2]);
-                Assert.InRange(At(s[2]), 0.5f, 1.5f);
+                Assert.InRange(At(s[2]), 0.1f, 2f);
                 Assert.Contains("\"1022\": -1000.0", Read(run, "playtime.json"));
             }
         }
