@@ -117,6 +117,16 @@ namespace UnityEngine
         /// made from a placeholder prefab a missing child is created, since the prefab is not written.</summary>
         public Transform Find(string path)
         {
+            return Find(path, true);
+        }
+
+        internal Transform FindStrict(string path)
+        {
+            return Find(path, false);
+        }
+
+        Transform Find(string path, bool makeMissing)
+        {
             Transform t = this;
             foreach (string part in path.Split('/'))
             {
@@ -132,34 +142,13 @@ namespace UnityEngine
                 }
                 if (next == null)
                 {
-                    if (!t.gameObject.isPlaceholder) return null;
+                    if (!makeMissing || !t.gameObject.isPlaceholder) return null;
                     GameObject made = new GameObject(part, false);
                     made.isPlaceholder = true;
                     made.transform.SetParentInternal(t);
                     if (made.activeInHierarchy) made.Propagate(true);
                     next = made.transform;
                 }
-                t = next;
-            }
-            return t;
-        }
-
-        internal Transform FindStrict(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform c in t.children)
-                {
-                    if (c.name == part && !c.destroyed)
-                    {
-                        next = c;
-                        break;
-                    }
-                }
-                if (next == null) return null;
                 t = next;
             }
             return t;
