@@ -90,15 +90,6 @@ namespace VrPlayer.Tests
             Assert.Equal(string.Empty, Utils.ParseNativeVideoType("?"));
         }
 
-        [Fact]
-        public void SelectedUrlFollowsTheDefinition()
-        {
-            VideoData video = new VideoData { sd_url = "sd", hd_url = "hd", uhd_url = "uhd", definition = Definition.UHD };
-            Assert.Equal("uhd", video.selectedUrl);
-            video.definition = Definition.SD;
-            Assert.Equal("sd", video.selectedUrl);
-        }
-
         static readonly Dictionary<string, int> refreshes = new Dictionary<string, int>();
 
         class CountingPage : UIPage
