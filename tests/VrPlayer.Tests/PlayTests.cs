@@ -254,15 +254,15 @@ namespace VrPlayer.Tests
             }
         }
 
-        /// <summary>Back saves the position and the next play resumes there; a video played to the end is
-        /// kept as finished (-1000) and starts again from the beginning.</summary>
+        /// <summary>Back saves the position and the next play, after a restart, resumes there; a video
+        /// played to the end is kept as finished (-1000) and starts again from the beginning.</summary>
         [Fact]
         public void ResumePositionSavedRestoredAndClearedAtTheEnd()
         {
             using (PlayerRun run = Run())
             {
-                string output = run.Play("wait 1", "click HotPage/HotItem4/Image/BtnPlay", "wait 6", "click Player2DPage/TopBar/BtnBack", "wait 2",
-                    "click HotPage/HotItem4/Image/BtnPlay", "wait 2", "screen",
+                run.Play("wait 1", "click HotPage/HotItem4/Image/BtnPlay", "wait 6", "click Player2DPage/TopBar/BtnBack", "wait 2");
+                string output = run.Play("wait 1", "click HotPage/HotItem4/Image/BtnPlay", "wait 2", "screen",
                     "slide Player2DPage/BottomBar/SliderProgress 0.99", "wait 3", "screen",
                     "click HotPage/HotItem4/Image/BtnPlay", "wait 2", "screen");
                 List<string> s = PlayerRun.Screens(output);
