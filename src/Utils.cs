@@ -111,31 +111,27 @@ public static class Utils
     }
 
     /// <summary>
+    /// The name a play record gives each video type, in VideoType order.
+    /// </summary>
+    public static readonly string[] VideoTypeNames =
+    {
+        "vr", "vr_letf_right", "vr_top_bottom", "180_left_right", "180_top_bottom", "3d_left_right", "3d_top_bottom", "2d_common", "2d_cinema"
+    };
+
+    /// <summary>
+    /// The label the play-mode picker shows for each video type, in VideoType order.
+    /// </summary>
+    private static readonly string[] VideoTypeLabels =
+    {
+        "全景", "左右360", "上下360", "左右180", "上下180", "左右3D", "上下3D", "原片2D", "影院2D"
+    };
+
+    /// <summary>
     /// The label of a video type as the play-mode picker shows it.
     /// </summary>
     public static string ParseVideoTypeName(VideoType type)
     {
-        switch (type)
-        {
-            case VideoType.Panorama:
-                return "全景";
-            case VideoType.LeftRight360:
-                return "左右360";
-            case VideoType.TopBottom360:
-                return "上下360";
-            case VideoType.LeftRight180:
-                return "左右180";
-            case VideoType.TopBottom180:
-                return "上下180";
-            case VideoType.LeftRight3D:
-                return "左右3D";
-            case VideoType.TopBottom3D:
-                return "上下3D";
-            case VideoType.Common2D:
-                return "原片2D";
-            default:
-                return "影院2D";
-        }
+        return VideoTypeLabels[(int)type];
     }
 
     /// <summary>
@@ -143,28 +139,7 @@ public static class Utils
     /// </summary>
     public static string ParseNativeVideoType(string label)
     {
-        switch (label)
-        {
-            case "全景":
-                return "vr";
-            case "左右360":
-                return "vr_letf_right";
-            case "上下360":
-                return "vr_top_bottom";
-            case "左右180":
-                return "180_left_right";
-            case "上下180":
-                return "180_top_bottom";
-            case "左右3D":
-                return "3d_left_right";
-            case "上下3D":
-                return "3d_top_bottom";
-            case "原片2D":
-                return "2d_common";
-            case "影院2D":
-                return "2d_cinema";
-            default:
-                return string.Empty;
-        }
+        int index = Array.IndexOf(VideoTypeLabels, label);
+        return index < 0 ? string.Empty : VideoTypeNames[index];
     }
 }

@@ -54,27 +54,8 @@ public class VideoData
     /// </summary>
     public VideoType GetVideoType()
     {
-        switch (type)
-        {
-            case "vr_letf_right":
-                return VideoType.LeftRight360;
-            case "vr_top_bottom":
-                return VideoType.TopBottom360;
-            case "180_left_right":
-                return VideoType.LeftRight180;
-            case "180_top_bottom":
-                return VideoType.TopBottom180;
-            case "3d_left_right":
-                return VideoType.LeftRight3D;
-            case "3d_top_bottom":
-                return VideoType.TopBottom3D;
-            case "2d_common":
-                return VideoType.Common2D;
-            case "2d_cinema":
-                return VideoType.Cinema2D;
-            default:
-                return VideoType.Panorama;
-        }
+        int index = Array.IndexOf(Utils.VideoTypeNames, type);
+        return index < 0 ? VideoType.Panorama : (VideoType)index;
     }
 }
 
