@@ -14,6 +14,11 @@ public static class AppConst
     public static StatisticsModel statisticsData;
 
     /// <summary>
+    /// The VR channels as ChannelListPage last received them.
+    /// </summary>
+    public static DataModel channelListData;
+
+    /// <summary>
     /// Reference size of the 2D canvas; the world canvas is 2.5 times it.
     /// </summary>
     public static Vector2 defaultResolution = new Vector2(1280, 720);

@@ -1,17 +1,18 @@
 using System;
+using Galrinex.VrPlayer.Model;
 
 /// <summary>
 /// 场景设置单个返回的数据
 /// </summary>
 [Serializable]
-public class HotSingleDataModel
+public class SingleDataModel
 {
     /// <summary>
     /// Reply envelope: status code and message around a single data object.
     /// </summary>
     public int code;
     public string message;
-    public HotInfoModel data;
+    public InfoModel data;
 }
 
 /// <summary>
@@ -20,7 +21,7 @@ public class HotSingleDataModel
 /// drops its data.
 /// </summary>
 [Serializable]
-public class HotInfoModel
+public class InfoModel
 {
     public string id;
     public string name;
@@ -57,7 +58,7 @@ public class HotInfoModel
     public string count;
     public string image;
     public string title;
-    public Media media;
+    public DetailModel media;
     public InfoModel[] resources;
     public string curState;
     public string speed;
@@ -88,4 +89,33 @@ public class HotInfoModel
     public string mp3_url;
     public string sub_title;
     public LatestInfoModel[] medias;
+    public Advertisement ad;
+}
+
+/// <summary>
+/// Reply envelope around a list of records.
+/// </summary>
+[Serializable]
+public class DataModel
+{
+    public InfoModel[] data;
+}
+
+/// <summary>
+/// One video set of a record's medias list.
+/// </summary>
+[Serializable]
+public class LatestInfoModel
+{
+    public string id;
+    public string name;
+    public string[] post_url;
+    public string desc;
+    public string type;
+    public string vertical_post;
+    public string description;
+    public Tag[] tags;
+    public Video[] videos;
+    public string videoName;
+    public string imagePath;
 }

@@ -24,6 +24,14 @@ public class ChannelListItem : CoverItem
     }
 
     /// <summary>
+    /// A record of the older lists, shown as the video set it is.
+    /// </summary>
+    public void InitItem(InfoModel data)
+    {
+        InitItem(new DetailModel { id = data.id, name = data.name, post_url = data.post_url, desc = data.desc, description = data.description, actors = data.actors, type = data.type, vertical_post = data.vertical_post, tags = data.tags, videos = data.videos });
+    }
+
+    /// <summary>
     /// The remembered channel and page stay, so the channel view reopens where it was after the
     /// video; isFirst is cleared so that reopening it keeps the remembered sub-channel too.
     /// </summary>

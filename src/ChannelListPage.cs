@@ -2,7 +2,7 @@ using Galrinex.VrPlayer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PribeZa.UI;
+using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -12,7 +12,7 @@ using Galrinex.VrPlayer.Device;
 /// Top-level channel menu; fills up to eight fixed buttons from one service request and leaves the
 /// scene on back.
 /// </summary>
-public class ChannelListPage : TTUIPage {
+public class ChannelListPage : UIPage {
 	private List<GameObject>  channelItemList = new List<GameObject>();
 	private string encryptToken = string.Empty;
 	public ChannelListPage():base(UIType.Root3D, UIMode.HideOther, UICollider.None) {
@@ -27,7 +27,7 @@ public class ChannelListPage : TTUIPage {
 	}
 	public override void Refresh() {
 		//加载过渡界面
-		TTUIPage.ShowPage<LoDingPage>();
+		UIManager.ShowPage<LoDingPage>();
 		// Pairs with the unsubscribe in Hide so each shown instance handles escape once.
 		InputManager.OnEscapeClick += OnClickBack;
 		RequestChannelList ();
@@ -46,7 +46,7 @@ public class ChannelListPage : TTUIPage {
 		parameters.Add ("platform", BaseDevice.GetDevice().GetPlateform());
 		parameters.Add ("version", BaseDevice.GetDevice().GetAppVersion());
 		string url_ = "http://api.videoservice.example/v2/channel/vrchannel";
-		TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelListData));
+		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelListData));
 	}
 
 	/// <summary>
@@ -55,14 +55,14 @@ public class ChannelListPage : TTUIPage {
 	/// <param name="data">Data.</param>
 	private void GetChannelListData(DataModel data) {
 		//关闭过渡界面
-		TTUIPage.ClosePage<LoDingPage>();
+		UIManager.ClosePage<LoDingPage>();
 		// Kept globally so ChannelPage can read the same reply later.
-		Constant.channelListData = data;
+		AppConst.channelListData = data;
 		for (int i = 0; i < data.data.Length; i++) {
 			// Items are filled only when the whole reply fits the eight slots; a longer reply
 			// fills none.
 			if (data.data.Length <= channelItemList.Count) {
-				ChannelItem item = new ChannelItem(channelItemList[i]);
+				VRChannelItem item = new VRChannelItem(channelItemList[i]);
 				item.InitItem (data.data[i]);
 			}
 		}

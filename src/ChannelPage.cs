@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using PribeZa.UI;
+using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 using UnityEngine.UI;
 using Galrinex.VrPlayer.Device;
@@ -10,7 +10,7 @@ using Galrinex.VrPlayer;
 /// Pages through one channel's video sets, eight per request, using the page number in the request
 /// path.
 /// </summary>
-public class ChannelPage : TTUIPage {
+public class ChannelPage : UIPage {
 	private Text txtPage;
 	private Text txtTitle;
 	private string caId ;
@@ -72,7 +72,7 @@ public class ChannelPage : TTUIPage {
     }
 	public override void Refresh() {
 		InputManager.OnEscapeClick += OnClickBack;
-        TTUIRoot.Instance.StartCoroutine(LoadOnlineData());
+        UIRoot.Instance.StartCoroutine(LoadOnlineData());
         
     }
 	private IEnumerator LoadOnlineData() {
@@ -83,7 +83,7 @@ public class ChannelPage : TTUIPage {
 		maxPageCount = data.Count;
 		caId = data.Id;
 		txtTitle.text = data.Title;
-		channelListData = Constant.channelListData;
+		channelListData = AppConst.channelListData;
 		RequestChannelList (caId);
 		yield return new WaitForEndOfFrame();
       
@@ -101,7 +101,7 @@ public class ChannelPage : TTUIPage {
 		// Page and size sit in the path, e.g. channel 12, page 3, size 8 gives
 		// ".../videosets/12/3/8".
 		string url_ = "http://api.videoservice.example/v2/channel/videosets/" + channelId + "/" + pageNumber.ToString () + "/" + pageSize.ToString ();
-		TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelData));
+		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelData));
 	}
 
 
@@ -161,6 +161,6 @@ public class ChannelPage : TTUIPage {
 		RequestChannelList (caId);
 	}
 	private void OnClickBack() {
-		TTUIPage.ClosePage ();
+		UIManager.ClosePage ();
 	}
 }

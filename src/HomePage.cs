@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using PribeZa.UI;
+using Galrinex.VrPlayer.Internal;
 using System;
 using DG.Tweening;
 using Galrinex.VrPlayer.Device;
@@ -12,7 +12,7 @@ using BestHTTP;
 /// Root page of the home screen: shows the latest grid, the popular grid and a paged themed-set
 /// grid, one panel in front at a time.
 /// </summary>
-public class HomePage : TTUIPage
+public class HomePage : UIPage
 {
     private Text txtPage;
     private string encryptToken = string.Empty;
@@ -176,7 +176,7 @@ public class HomePage : TTUIPage
 
         // The trailing 12 in the path matches the 12 latest slots filled in GetLatestData.
         string url = "http://api.vrplayer.example/v2/recommend/new/12";
-        TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetLatestData));
+        UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetLatestData));
 
     }
     /// <summary>
@@ -202,7 +202,7 @@ public class HomePage : TTUIPage
         param.Add("version", BaseDevice.GetDevice().GetAppVersion());
 
         string url = "http://api.vrplayer.example/v2/recommend/unity-index";
-        TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetHotData));
+        UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetHotData));
     }
 
     /// <summary>
@@ -216,7 +216,7 @@ public class HomePage : TTUIPage
         param.Add("platform", BaseDevice.GetDevice().GetPlateform());
 
         string url = "http://api.vrplayer.example/v2/pgc/list";
-        TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetSpeData));
+        UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetSpeData));
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ public class HomePage : TTUIPage
         txtUserName.text = data.username.ToString();
 
         string url = data.avatar.ToString();
-        TTUIRoot.Instance.StartCoroutine(WebRequest.GET(url, delegate (HTTPResponse www) {
+        UIRoot.Instance.StartCoroutine(WebRequest.GET(url, delegate (HTTPResponse www) {
             imgHead.texture = www.DataAsTexture2D;
         }));
     }
@@ -436,7 +436,7 @@ public class HomePage : TTUIPage
         firstPanelObj.Clear();
         firstPanelObj.Add(latestItemObj);
 
-        HomeMenuPage.toggleLatest.isOn = true;
+        HomeMenuPage.toggleThreeD.isOn = true;
     }
 
     private void OnClickBack()

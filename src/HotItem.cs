@@ -59,6 +59,14 @@ public class HotItem
     }
 
 
+    /// <summary>
+    /// A record of the older lists, shown as the recommendation it carries.
+    /// </summary>
+    public void InitItem(InfoModel data)
+    {
+        InitItem(new Resource { id = data.id, media_id = data.media_id, type = data.type, image = data.image, title = data.title, desc = data.desc, rec_url = data.rec_url, media = data.media });
+    }
+
     public void Clear()
     {
         btnEntry.onClick.RemoveAllListeners();

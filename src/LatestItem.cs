@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using System.Security.Cryptography;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
-using Google.ProtocolBuffers;
 using BestHTTP;
 
 /// <summary>
@@ -68,9 +67,9 @@ public class LatestItem : BaseItem
         data.info = ItemData.Desc;
         data.director = ItemData.Director;
         data.actors = ItemData.Actors;
-        data.tags = ItemData.Tags;
+        data.tags = ToTags(ItemData.Tags);
 
-        UIPage.ShowPage<DetailsPage>(data);
+        UIManager.ShowPage<DetailsPage>(data);
         tra.localPosition = new Vector3(tra.localPosition.x, tra.localPosition.y, 0);
     }
 

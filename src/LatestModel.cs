@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Galrinex.VrPlayer.Model;
 
 /// <summary>
 /// Two constructors with parallel logic for InfoModel and LatestInfoModel; a change to one usually

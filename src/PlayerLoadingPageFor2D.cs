@@ -1,10 +1,10 @@
 using UnityEngine;
-using PribeZa.UI;
+using Galrinex.VrPlayer.Internal;
 
 /// <summary>
 /// Loading overlay for 2D playback, realigned to its parent's orientation each time it is shown.
 /// </summary>
-public class PlayerLoadingPageFor2D : TTUIPage
+public class PlayerLoadingPageFor2D : UIPage
 {
     private GameObject go;
 

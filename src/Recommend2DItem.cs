@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
-using Google.ProtocolBuffers;
 using BestHTTP;
 
 
@@ -106,7 +105,7 @@ public class Recommend2DItem : BaseItem
     {
         //赋值封面给视频数据
 
-        VideoData temp = Constant.selectedVideoData;
+        VideoData temp = AppConst.selectedVideoData;
         temp.name = singleData.data.name;
         temp.sd_url = singleData.data.sd_url;
         temp.hd_url = singleData.data.hd_url;
@@ -119,9 +118,9 @@ public class Recommend2DItem : BaseItem
         LogUtil.Log("ItemData.Id:" + ItemData.Id);
         // Written back after editing, so the player page sees the new values even if VideoData is
         // a value type.
-        Constant.selectedVideoData = temp;
-        UIPage.ClosePage<Recommend2DPage>();
-        UIPage.ShowPage<Player2DPage>();
+        AppConst.selectedVideoData = temp;
+        UIManager.ClosePage<Recommend2DPage>();
+        UIManager.ShowPage<Player2DPage>();
 
     }
 

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
-using Google.ProtocolBuffers;
 using BestHTTP;
 
 
@@ -90,7 +89,7 @@ public class Recommend3DItem : BaseItem
     private void GetDetailsData(SingleDataModel singleData)
     {
         //赋值封面给视频数据
-        VideoData temp = Constant.selectedVideoData;
+        VideoData temp = AppConst.selectedVideoData;
         temp.name = singleData.data.name;
         temp.sd_url = singleData.data.sd_url;
         temp.hd_url = singleData.data.hd_url;
@@ -101,9 +100,9 @@ public class Recommend3DItem : BaseItem
         temp.videoSetID = ItemData.SetId;
         // Written back after editing, so the 3D player sees the new addresses even if VideoData is
         // a value type.
-        Constant.selectedVideoData = temp;
-        UIPage.ClosePage<Recommend3DPage>();
-        UIPage.ShowPage<Player3DPage>();
+        AppConst.selectedVideoData = temp;
+        UIManager.ClosePage<Recommend3DPage>();
+        UIManager.ShowPage<Player3DPage>();
 
     }
 }

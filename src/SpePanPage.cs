@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using PribeZa.UI;
+using Galrinex.VrPlayer.Internal;
 using System;
 
 /// <summary>
 /// Themed-set page: four sets per page, ten page buttons per group, and Prev/Next moving between
 /// groups.
 /// </summary>
-public class SpePanPage : TTUIPage
+public class SpePanPage : UIPage
 {
     private Text txtPage;
     private string encryptToken = string.Empty;
@@ -243,14 +243,14 @@ public class SpePanPage : TTUIPage
         // fills.
         channelIndex = 0;
         // The loading page opened here is closed in GetSpeData when the list arrives.
-        TTUIPage.ShowPage<LoDingPage>();
+        UIManager.ShowPage<LoDingPage>();
         Dictionary<string, string> param = new Dictionary<string, string>();
         param.Add("token", encryptToken);
         param.Add("version", Galrinex.VrPlayer.Device.BaseDevice.GetDevice().GetAppVersion());
         param.Add("platform", Galrinex.VrPlayer.Device.BaseDevice.GetDevice().GetPlateform());
 
         string url = "http://api.vrplayer.example/v2/pgc/list";
-        TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetSpeData));
+        UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetSpeData));
 
     }
 
@@ -259,7 +259,7 @@ public class SpePanPage : TTUIPage
     /// </summary>
     private void GetSpeData(DataModel data)
     {
-        TTUIPage.ClosePage<LoDingPage>();
+        UIManager.ClosePage<LoDingPage>();
         // Four sets per page and ten pages per group: 45 entries give 12 pages and 2 groups.
         page = (int)Math.Ceiling((double)data.data.Length / 4);
         LogUtil.Log("++++++++++++++++++++++++++page" + page);
@@ -320,7 +320,7 @@ public class SpePanPage : TTUIPage
 
         // The trailing 1 and 1 in the path are sent as fixed values on every call.
         string url = String.Format("http://api.vrplayer.example/v2/channel/videosets/{0}/{1}/{2}", channelId, 1, 1);
-        TTUIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetChannelData));
+        UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, param, GetChannelData));
 
     }
 
@@ -356,7 +356,7 @@ public class SpePanPage : TTUIPage
         {
             speItemList[i].Clear();
         }
-        TTUIPage.ClosePage<SpePanPage>();
+        UIManager.ClosePage<SpePanPage>();
         GC.Collect();
         SceneController.LoadScene("Start");
     }

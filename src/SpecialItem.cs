@@ -126,6 +126,14 @@ public class SpecialItem{
         });
         SetVideoName();
 	}
+    /// <summary>
+    /// A record of the older lists: its image is the brand's logo and its medias the brand's sets.
+    /// </summary>
+    public void InitItem(InfoModel data)
+    {
+        InitItem(new BrandModel { id = data.id, title = data.title, image = data.image, logo = data.image, desc = data.desc, description = data.description, logo2 = data.logo2,
+            medias = Array.ConvertAll(data.medias, m => new DetailModel { id = m.id, name = m.name, post_url = m.post_url, desc = m.desc, description = m.description, type = m.type, vertical_post = m.vertical_post, tags = m.tags, videos = m.videos }) });
+    }
     protected void OnClickItem()
     {
         LogUtil.Log("OnClickItem");

@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using System.Security.Cryptography;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
-using Google.ProtocolBuffers;
 using BestHTTP;
 
 /// <summary>
@@ -77,9 +76,9 @@ public class ThreeDItem : BaseItem
         data.director = ItemData.Director;
         LogUtil.Log("++++++++++++++++++++++++++ data.director" + data.director);
         data.actors = ItemData.Actors;
-        data.tags = ItemData.Tags;
+        data.tags = ToTags(ItemData.Tags);
         LogUtil.Log("+++++++++++++++++++++++++data.actors" + data.actors);
-        UIPage.ShowPage<DetailsPage>(data);
+        UIManager.ShowPage<DetailsPage>(data);
     }
 
     // 获取URL指向的图片，并设置到image控件上

@@ -1,4 +1,4 @@
-using Galrinex.VrPlayer;
+using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 
 namespace PribeZa.UI{
@@ -12,7 +12,7 @@ namespace PribeZa.UI{
             if(!isBind){
                 isBind = true;
                 {
-                    TTUIPage.delegateSyncLoadUI = Resources.Load;
+                    UIPage.delegateSyncLoadUI = Resources.Load;
                 }
             }
         }

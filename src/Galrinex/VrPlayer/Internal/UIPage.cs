@@ -49,6 +49,12 @@ namespace Galrinex.VrPlayer.Internal
         public Transform transform;
         protected object data;
 
+        /// <summary>
+        /// Loads a page's prefab by its uiPath when set (TTUIBind sets Resources.Load); otherwise
+        /// Show loads it itself.
+        /// </summary>
+        public static System.Func<string, Object> delegateSyncLoadUI;
+
         public UIPage(UIType type, UIMode mode) : this(type, mode, UICollider.None)
         {
         }
@@ -94,7 +100,7 @@ namespace Galrinex.VrPlayer.Internal
             }
             if (gameObject == null)
             {
-                GameObject prefab = Resources.Load<GameObject>(uiPath);
+                GameObject prefab = delegateSyncLoadUI != null ? delegateSyncLoadUI(uiPath) as GameObject : Resources.Load<GameObject>(uiPath);
                 GameObject go = Object.Instantiate(prefab);
                 UIRoot.Instance.SetRoot(go.transform, type);
                 gameObject = go;
