@@ -50,9 +50,8 @@ public class FollowPage : UIPage
         {
             btnRecenter.transform.localPosition = new Vector3(0, 400, 1.5f);
             Guide.SetActive(!PlayerPrefs.HasKey("FirstUseFlag"));
-            // Escape returns to the Start scene while the first-use flag is unset. The handler is
-            // subscribed on every refresh and never removed here, so repeated refreshes add it
-            // more than once.
+            // Escape returns to the Start scene while the first-use flag is unset; GuideTwo removes
+            // the handler when the guide hands over to the home menu.
             if (!PlayerPrefs.HasKey("FirstUseFlag"))
             {
                 InputManager.OnEscapeClick += OnClickBack;
@@ -75,6 +74,7 @@ public class FollowPage : UIPage
         // Setting the flag hides the guide on later MainUI refreshes; only the key's presence is
         // checked.
         PlayerPrefs.SetInt("FirstUseFlag", 1);
+        InputManager.OnEscapeClick -= OnClickBack;
         UIManager.ShowPage<HomeMenuPage>();
     }
     public override void Hide()

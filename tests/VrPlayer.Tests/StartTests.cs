@@ -6,8 +6,9 @@ namespace VrPlayer.Tests
 {
     public class StartTests
     {
-        /// <summary>First use walks the guide to the home menu; Escape leaves for the portrait app; MainUI
-        /// started again (here after a video) reopens the tab last chosen, and a new run skips the guide.</summary>
+        /// <summary>First use walks the guide to the home menu, after which Escape on a details page only
+        /// closes it; Escape on the menu leaves for the portrait app; MainUI started again (here after a
+        /// video) reopens the tab last chosen, and a new run skips the guide.</summary>
         [Fact]
         public void FirstUseGuideThenHomeMenuAndLaterStarts()
         {
@@ -15,6 +16,7 @@ namespace VrPlayer.Tests
             {
                 string output = run.Play("screen", "click FollowPage/BtnRecenter", "screen",
                     "click FollowPage/Guide1/BtnPlay", "click FollowPage/Guide2/BtnPlay", "wait 1",
+                    "click HotPage/HotItem0/Image/BtnEntry", "wait 1", "key escape", "wait 1", "screen",
                     "click HomeMenu/GridGroup/SpecialBtn", "wait 1",
                     "click BrandPage/SpecialPanel/GridGroup/SpecialItem0/SpecialListItem/BtnEntry", "wait 2",
                     "click Player2DPage/TopBar/BtnBack", "wait 2", "screen", "key escape", "wait 1");
@@ -23,8 +25,11 @@ namespace VrPlayer.Tests
                 Assert.DoesNotContain("HomeMenu", screens[0]);
                 Assert.Contains("Guide1/BtnPlay [button]", screens[1]);
                 Assert.StartsWith("scene MainUI", screens[2]);
-                Assert.Contains("GridGroup/SpecialBtn [on]", screens[2]);
-                Assert.Contains("== BrandPage(Clone)", screens[2]);
+                Assert.DoesNotContain("DetailsPage", screens[2]);
+                Assert.Contains("== HotPage(Clone)", screens[2]);
+                Assert.StartsWith("scene MainUI", screens[3]);
+                Assert.Contains("GridGroup/SpecialBtn [on]", screens[3]);
+                Assert.Contains("== BrandPage(Clone)", screens[3]);
                 Assert.Contains("Start: back to the phone's portrait app", output);
 
                 string again = PlayerRun.Last(run.Play("wait 1", "screen"));
