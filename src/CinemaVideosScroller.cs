@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// </summary>
 public class CinemaVideosScroller : MonoBehaviour
 {
-    private List<CinemaVideosScrollItem> shownItemsList = null;
+    private List<CinemaVideosScrollItem> shownItemsList = new List<CinemaVideosScrollItem>();
     private RectTransform container;
     private GameObject itemPrefab;
     
@@ -43,6 +43,12 @@ public class CinemaVideosScroller : MonoBehaviour
 
     private void OnViewDataUpdated(PlaybillData data)
     {
+        // The rows of an earlier playbill are dropped, so each opening of the list shows one set.
+        foreach (CinemaVideosScrollItem item in shownItemsList)
+        {
+            Destroy(item.gameObject);
+        }
+        shownItemsList.Clear();
         for (int i = 0; i < data.data.program.Length; i++)
         {
             CreateItem(data.data.program[i]);
@@ -66,6 +72,7 @@ public class CinemaVideosScroller : MonoBehaviour
         quaternion.y = 0;
         go.transform.localRotation = quaternion;
         CinemaVideosScrollItem itemScrollInfo = go.GetComponent<CinemaVideosScrollItem>();
+        shownItemsList.Add(itemScrollInfo);
         SetCurState(program.start_time,program.video_length);
         itemScrollInfo.txtVideoName.text = SetStytle(FormatString(program.title));
         

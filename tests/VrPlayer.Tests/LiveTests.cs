@@ -113,15 +113,16 @@ namespace VrPlayer.Tests
         }
 
         /// <summary>The live room: the hall's stream by its stream key, the notice, the voice seat, the
-        /// playbill, mute and volume, a recognised sentence sent as a bullet with its history row, and
-        /// back to the halls.</summary>
+        /// playbill (opened again, one row a programme), mute and volume, a recognised sentence sent as a
+        /// bullet with its history row, and back to the halls.</summary>
         [Fact]
         public void LiveRoomStreamPlaybillVolumeChatAndBack()
         {
             using (PlayerRun run = PlayerRun.PastGuide())
             {
                 string output = run.Play(Hall, "wait 1", Picker, "wait 1", "click CinemaHallPage/" + Rooms + "Item0/EnterBtn", "wait 3",
-                    "click " + Room + "TopFuncBar/TopFuncPanel/btnOpenVideoList", "wait 1", "screen",
+                    "click " + Room + "TopFuncBar/TopFuncPanel/btnOpenVideoList", "wait 1",
+                    "click " + Room + "TopFuncBar/TopFuncPanel/btnOpenVideoList", "click " + Room + "TopFuncBar/TopFuncPanel/btnOpenVideoList", "wait 1", "screen",
                     "click " + Room + "CenterAxisPanel/FunctionPanel/btnVolume", "click " + Room + "CenterAxisPanel/VolumePanel/imgBg/btnVolOn", "screen",
                     "slide " + Room + "CenterAxisPanel/VolumePanel/imgBg/sliderVolume 0.8", "screen",
                     "click " + Room + "CenterAxisPanel/VolumePanel/btnBackBg/btnVolumeBack",
