@@ -86,7 +86,8 @@ namespace VrPlayer.Player
         }
 
         /// <summary>Moves the pointer (the gaze) onto the object at the path: it enters each object on the
-        /// way, so what a prefab shows on hover appears, and leaves the ones it was over before.</summary>
+        /// way, so what a prefab shows on hover appears, and leaves the ones it was over before; the gaze's
+        /// ray hits the object.</summary>
         GameObject Point(string path)
         {
             PointerEventData pointer = new PointerEventData(EventSystem.current);
@@ -101,6 +102,7 @@ namespace VrPlayer.Player
                 if (hovered[i] && !now.Contains(hovered[i])) ExecuteEvents.Execute(hovered[i], pointer, ExecuteEvents.pointerExitHandler);
             }
             hovered = now;
+            Physics.GazeTarget = target == null ? null : target.transform;
             return target;
         }
 

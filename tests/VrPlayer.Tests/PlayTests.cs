@@ -122,7 +122,8 @@ namespace VrPlayer.Tests
         }
 
         /// <summary>A cinema video opens the Cinema scene with its guide; BtnDualEye turns to the cinema's
-        /// VR player with the floating page, whose view can be locked; Escape goes back to the menu.</summary>
+        /// VR player with the floating page, whose view can be locked and unlocked by a second's gaze; Escape
+        /// goes back to the menu.</summary>
         [Fact]
         public void CinemaPlayersGuideLockAndBack()
         {
@@ -130,7 +131,8 @@ namespace VrPlayer.Tests
             {
                 string output = run.Play("wait 1", "click HotPage/HotItem3/Image/BtnPlay", "wait 2", "screen",
                     "click GuideCinema2dPage/Page1", "click PlayerCinema2dPage/BottomBar/BtnDualEye", "wait 1",
-                    "click PlayerCinemaPage/BottomBar/BtnLockView", "screen", "key escape", "wait 2", "screen");
+                    "click PlayerCinemaPage/BottomBar/BtnLockView", "screen", "point PlayerCinemaPage/BtnUnlockView", "wait 2", "screen",
+                    "key escape", "wait 2", "screen");
                 List<string> s = PlayerRun.Screens(output);
                 Assert.StartsWith("scene Cinema | view phone", s[0]);
                 Assert.Contains("video " + First(run, "1032").sd_url, s[0]);
@@ -141,7 +143,10 @@ namespace VrPlayer.Tests
                 Assert.Contains("== GazePage", s[1]);
                 Assert.Contains("== FollowPage", s[1]);
                 Assert.DoesNotContain("Guide", s[1]);
-                Assert.StartsWith("scene MainUI", s[2]);
+                Assert.Contains("BottomBar/BtnLockView [button]", s[2]);
+                Assert.DoesNotContain("BtnUnlockView", s[2]);
+                Assert.DoesNotContain("== GazePage", s[2]);
+                Assert.StartsWith("scene MainUI", s[3]);
                 Assert.Contains("\"GuideCinema2dPageUseFlag\":1", File.ReadAllText(Path.Combine(run.Data, "PlayerPrefs.json")));
             }
         }

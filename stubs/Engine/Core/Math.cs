@@ -274,13 +274,18 @@ namespace UnityEngine
         public float distance { get; set; }
     }
 
-    /// <summary>The stand-in has no colliders, so a ray hits nothing.</summary>
+    /// <summary>The stand-in has no colliders, so a ray hits what the gaze is on (GazeTarget, which the
+    /// player's pointer sets) while it is shown, and nothing else.</summary>
     public static class Physics
     {
+        public static Transform GazeTarget { get; set; }
+
         public static bool Raycast(Ray ray, out RaycastHit hit)
         {
             hit = new RaycastHit();
-            return false;
+            if (GazeTarget == null || !GazeTarget.gameObject.activeInHierarchy) return false;
+            hit.transform = GazeTarget;
+            return true;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
