@@ -63,6 +63,7 @@ namespace VrPlayer.Player
                     Input.PressKey(KeyCode.Escape);
                     break;
                 case "say":
+                    if (arg.Length == 0) return Fail("say TEXT");
                     Singleton<VoiceManager>.Instance.OnSpeech(line.Substring(4).Trim());
                     break;
                 case "head":
