@@ -72,11 +72,10 @@ namespace BestHTTP
             if (!www.isDone) return;
             EngineLoop.Ticked -= Poll;
             HTTPResponse response = null;
-            string status;
-            if (www.responseHeaders.TryGetValue("STATUS", out status))
+            if (www.responseHeaders.ContainsKey("STATUS"))
             {
                 State = HTTPRequestStates.Finished;
-                response = new HTTPResponse(int.Parse(status.Split(' ')[1]), www);
+                response = new HTTPResponse(www);
             }
             else if (www.error == "Timed out")
             {
@@ -93,18 +92,17 @@ namespace BestHTTP
 
     public class HTTPResponse
     {
-        readonly int statusCode;
         readonly WWW www;
 
-        internal HTTPResponse(int statusCode, WWW www)
+        internal HTTPResponse(WWW www)
         {
-            this.statusCode = statusCode;
             this.www = www;
         }
 
+        /// <summary>WWW reports an error for an answer outside 2xx.</summary>
         public bool IsSuccess
         {
-            get { return statusCode >= 200 && statusCode < 300; }
+            get { return www.error == null; }
         }
 
         public string DataAsText
