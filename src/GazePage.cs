@@ -45,8 +45,12 @@ public class GazePage : UIPage
     public override void Refresh()
     {
         // The coroutine runs on UIRoot, so it outlives this page object; Hide stops it by clearing
-        // flag.
-        Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
+        // flag, and a new Refresh stops the previous one so only one loop runs.
+        if (null != triggerLoop)
+        {
+            Singleton<UIRoot>.Instance.StopCoroutine(triggerLoop);
+        }
+        triggerLoop = Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
     }
     public override void Hide()
     {
@@ -54,6 +58,7 @@ public class GazePage : UIPage
         base.Hide();
     }
     bool flag;
+    Coroutine triggerLoop;
     IEnumerator TriggerButton()
     {
         flag = true;
