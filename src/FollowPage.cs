@@ -51,9 +51,11 @@ public class FollowPage : UIPage
             btnRecenter.transform.localPosition = new Vector3(0, 400, 1.5f);
             Guide.SetActive(!PlayerPrefs.HasKey("FirstUseFlag"));
             // Escape returns to the Start scene while the first-use flag is unset; GuideTwo removes
-            // the handler when the guide hands over to the home menu.
+            // the handler when the guide hands over to the home menu, and Hide when the page goes.
+            // It is removed before it is added, so a page refreshed again holds it once.
             if (!PlayerPrefs.HasKey("FirstUseFlag"))
             {
+                InputManager.OnEscapeClick -= OnClickBack;
                 InputManager.OnEscapeClick += OnClickBack;
             }
         }
@@ -79,6 +81,7 @@ public class FollowPage : UIPage
     }
     public override void Hide()
     {
+        InputManager.OnEscapeClick -= OnClickBack;
         base.Hide();
     }
 
