@@ -19,6 +19,8 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
     private GameObject dailog;
     private GameObject jumpTip;
     private Image jumpImage;
+    private Vector3 jumpStartPos;
+    private Tweener jumpTweener;
     private TipInfo info;
     
     public override void Awake(GameObject go)
@@ -28,6 +30,7 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
         dailog = go.transform.FindChild("Dailog").gameObject;
         jumpTip = go.transform.FindChild("JumpTip").gameObject;
         jumpImage = go.transform.FindChild("JumpTip/Bg").GetComponent<Image>();
+        jumpStartPos = jumpImage.rectTransform.localPosition;
         cancelBtn = go.transform.FindChild("Dailog/CancelBtn").GetComponent<Button>();
         cancelBtn.onClick.AddListener(OnCancelClick);
         okBtn = go.transform.FindChild("Dailog/OkBtn").GetComponent<Button>();
@@ -75,6 +78,11 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
     {
         // data must be a TipInfo, otherwise this cast throws.
         info = (TipInfo) data;
+        // A notice still drifting would close the page under the tip shown now.
+        if (jumpTweener != null)
+        {
+            jumpTweener.Kill();
+        }
         dailog.gameObject.SetActive(false);
         jumpTip.gameObject.SetActive(false);
         switch (info.tipType)
@@ -98,10 +106,11 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
             case TipType.jumpTip:
                 SetText("JumpText",info.content);
                 jumpTip.gameObject.SetActive(true);
-                // The notice drifts to y = 100 over 2 seconds and the page closes when the tween
-                // completes. SetUpdate(true) keeps it moving while timeScale is 0.
-                Tweener tweener = jumpImage.rectTransform.DOLocalMove(new Vector3(0, 100, 0), 2f).SetUpdate(true);
-                tweener.OnComplete(() =>
+                // The notice drifts from its start to y = 100 over 2 seconds and the page closes when
+                // the tween completes. SetUpdate(true) keeps it moving while timeScale is 0.
+                jumpImage.rectTransform.localPosition = jumpStartPos;
+                jumpTweener = jumpImage.rectTransform.DOLocalMove(new Vector3(0, 100, 0), 2f).SetUpdate(true);
+                jumpTweener.OnComplete(() =>
                 {
                     UIManager.ClosePage<CommonTipPage>(); 
                 });
