@@ -163,18 +163,21 @@ namespace VR.RB
             string[] depens = GetDepens(bundleName);
             if (depens != null)
             {
+                // Waits a frame at a time until no other load holds any of these dependencies, then
+                // takes all their locks in that same frame before loading the first, so two loads
+                // never each hold one that the other waits for.
+                while (Array.Exists(depens, depen => !string.IsNullOrEmpty(depen) && depenLocker.IsLock(getAssetBundlePath(depen))))
+                    yield return null;
+                for (int i = 0; i < depens.Length; i++)
+                {
+                    if (string.IsNullOrEmpty(depens[i])) continue;
+                    depenLocker.Lock(getAssetBundlePath(depens[i]));
+                }
+
                 // 按顺序加载
                 for (int i = 0; i < depens.Length; i++)
                 {
                     if (string.IsNullOrEmpty(depens[i])) continue;
-                    string depenPath = getAssetBundlePath(depens[i]);
-
-                    // Waits a frame at a time until another load releases this dependency, then
-                    // takes the lock before loading it.
-                    while (depenLocker.IsLock(depenPath))
-                        yield return null;
-
-                    depenLocker.Lock(depenPath);
                     yield return StartCoroutine(AGetAssetBundle(depens[i], (AssetBundle ab) =>
                     {
                         depensABs.Add(ab);
