@@ -86,6 +86,7 @@ public class WebRequest
                 OnPostData(www);
             }
         }
+        www.Dispose();
     }
     /// <summary>
     /// GET请求

@@ -39,15 +39,24 @@ namespace VR.RB
         {
             WWW www = new WWW(path);
             yield return www;
-            // Data is converted and the callback fired only when the request finished; the return
-            // value of OnLoad is ignored.
+            // Data is converted and the callback fired only when the request finished without an
+            // error; a failed request is logged and fires no callback. The return value of OnLoad is
+            // ignored.
             if (www.isDone)
             {
                 mIsDone = true;
-                OnLoad(www, out data);
-                if (callBack != null)
-                    callBack(data);
+                if (www.error != null)
+                {
+                    LogUtil.LogError(string.Format("url:{0},error :{1}", path, www.error));
+                }
+                else
+                {
+                    OnLoad(www, out data);
+                    if (callBack != null)
+                        callBack(data);
+                }
             }
+            www.Dispose();
         }
 
         /// <summary>
