@@ -99,6 +99,7 @@ public class UnityHttp:INetwork
             urlQueue.Dequeue();
         }
         canRequestTexture=www.isDone;
+        www.Dispose();
     }
 
     public IEnumerator POST(string url, Dictionary<string,string> post, System.Action<string> onRespond)
@@ -139,11 +140,14 @@ public class UnityHttp:INetwork
             if (onRespond!=null){
                 onRespond.Invoke(serverData);
             }
-            // Only successful replies are cached, after the callback has run, and this class never
-            // removes them.
-            cacheDataDic[url]=serverData;
+            // Only successful, non-empty replies are cached, after the callback has run, and this
+            // class never removes them.
+            if (!string.IsNullOrEmpty(serverData)){
+                cacheDataDic[url]=serverData;
+            }
             urlQueue.Dequeue();
         }
+        www.Dispose();
     }
 
     private bool HasCachedTexture(ref string url){
