@@ -39,7 +39,7 @@ namespace Galrinex.VrPlayer.View.Internal
             if (null == viewObject)
             {
                 CreateUI();
-                this.IsActive = true;
+                this.IsActive = null != viewObject;
             }
             else
             {
