@@ -23,7 +23,7 @@ public class CacheModel : BaseModel
     public CacheModel(InfoModel data)
     {
         ImgUrl = "file://" + data.image.ToString();
-        if (ImgUrl.Contains("http:"))
+        if (ImgUrl.Contains("http:") || ImgUrl.Contains("https:"))
         {
             ImgUrl = data.image.ToString();
         }
