@@ -49,8 +49,10 @@ public class HotItem
         imgCover.SetActive(false);
         // A texture this item downloaded earlier is destroyed before the new one goes in, so
         // reusing the item does not pile up textures. The default texture is never destroyed.
+        // A cover arriving after Clear, or after the item was filled with other data, is dropped.
         Singleton<NetworkManager>.Instance.Request(data.image, (Texture2D tex) =>
         {
+            if (ItemData != data) { UnityEngine.Object.DestroyImmediate(tex, true); return; }
             if (image.texture != DefaultImage) UnityEngine.Object.DestroyImmediate(image.texture, true);//清理对象资源
             image.texture = tex;
             logo.SetActive(false);

@@ -26,6 +26,9 @@ public class LatestItem : BaseItem
     {
         tra = obj.transform;
         image = obj.transform.FindChild("Img").GetComponent<RawImage>();
+        // Taken before any download, so Clear puts back the prefab's own picture and never a
+        // cover.
+        DefaultImage = image.texture;
         Transform name = obj.transform.FindChild("TxtName");
         // The name label is optional. SetVideoName does nothing when it is missing.
         if (null != name)
@@ -41,9 +44,10 @@ public class LatestItem : BaseItem
     {
         ItemData = new LatestModel(data, true);
         // The cover is fetched in the background. The title below is set at once without waiting
-        // for it.
+        // for it. A cover arriving after Clear, or after the item was filled again, is not shown.
+        LatestModel requested = ItemData;
         Singleton<UIRoot>.Instance.StartCoroutine(
-            WebRequest.GET(ItemData.ImgUrl, (WWW www) => { OnRequestDone(www); })
+            WebRequest.GET(ItemData.ImgUrl, (WWW www) => { if (ItemData == requested) OnRequestDone(www); })
         );
 
         SetVideoName();
@@ -52,6 +56,8 @@ public class LatestItem : BaseItem
     public void Clear()
     {
         ItemData = null;
+        if (image.texture != DefaultImage)
+            UnityEngine.GameObject.DestroyImmediate(image.texture, true);
         image.texture = DefaultImage;
     }
 
@@ -76,8 +82,9 @@ public class LatestItem : BaseItem
     // 获取URL指向的图片，并设置到image控件上
     protected override void OnRequestDone(WWW www)
     {
-        // Keeps the picture shown before the download so that Clear can put it back.
-        DefaultImage = image.texture;
+        // A cover downloaded earlier is destroyed; the default picture is left alone.
+        if (image.texture != DefaultImage)
+            UnityEngine.GameObject.DestroyImmediate(image.texture, true);
         CacheImage = www.texture;
         image.texture = CacheImage;
     }

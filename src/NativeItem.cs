@@ -80,6 +80,9 @@ public class NativeItem
         {
             Singleton<UIRoot>.Instance.StartCoroutine(LoadLocalImage("file://" + data.imagePath, tex =>
             {
+                // A thumbnail arriving after Clear, or after the item was filled with another
+                // video, is dropped.
+                if (ItemData != data) { UnityEngine.Object.DestroyImmediate(tex, true); return; }
                 // Only a texture loaded by this item is destroyed; the prefab default is kept for
                 // Clear.
                 if (image.texture != DefaultImage) UnityEngine.Object.DestroyImmediate(image.texture, true);//清理对象资源
@@ -95,9 +98,12 @@ public class NativeItem
 
     private IEnumerator LoadLocalImage(string url, Action<Texture2D> onRespond)
     {
-        WWW www = new WWW(url);
-        yield return www;
-        if (onRespond != null) onRespond(www.texture);
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+            // A missing or unreadable file leaves the default image and the logo.
+            if (onRespond != null && www.error == null) onRespond(www.texture);
+        }
     }
 
     protected void OnClickItem()

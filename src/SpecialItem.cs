@@ -12,6 +12,7 @@ public class SpecialItem{
   
     private RawImage image;
     public Texture DefaultImage;//默认图片Texture
+    private Texture DefaultSpeImage;//海报的默认图片Texture
     public Texture2D CacheImage;//缓存时用的未经过手动截取的图片
     private string title;
     private Button btnEntry;
@@ -29,6 +30,8 @@ public class SpecialItem{
         DefaultImage = image.texture;
 
         imageSpe = obj.transform.FindChild("SpecialListItem/ImgChannel").GetComponent<RawImage>();
+        // The poster keeps its own placeholder in the same way.
+        DefaultSpeImage = imageSpe.texture;
         logo = obj.transform.FindChild("SpecialListItem/ImgChannel/Logo").gameObject;
         UnityEngine.Transform tempTra= obj.transform.FindChild("SpecialListItem/TxtName");
         if (null != tempTra)
@@ -90,6 +93,9 @@ public class SpecialItem{
         title = ItemData.title;
         Singleton<NetworkManager>.Instance.Request(data.logo, (tex) =>
         {
+            // A download for a brand this item no longer shows is dropped: after Clear downloadImg
+            // is false, and after a new InitItem, which sets it again, ItemData is another brand.
+            if (!this.downloadImg || ItemData != data) { UnityEngine.Object.DestroyImmediate(tex, true); return; }
             // Any non-default texture still shown is destroyed before the new one is assigned, so
             // a recycled item does not keep the previous download alive; DefaultImage is never
             // destroyed.
@@ -111,7 +117,8 @@ public class SpecialItem{
         string url = strUrls.Length < 2 ? strUrls[0] : strUrls[1];
         Singleton<NetworkManager>.Instance.Request(url, (tex) =>
         {
-            if (this.imageSpe.texture != DefaultImage)//如果不是默认图片，则删除循环使用的图片
+            if (!this.downloadImg || ItemData != data) { UnityEngine.Object.DestroyImmediate(tex, true); return; }
+            if (this.imageSpe.texture != DefaultSpeImage)//如果不是默认图片，则删除循环使用的图片
             {
                 UnityEngine.Object.DestroyImmediate(this.imageSpe.texture, true);
 
@@ -168,12 +175,12 @@ public class SpecialItem{
         }
         image.texture = DefaultImage;
 
-        if (this.imageSpe.texture != DefaultImage)//如果不是默认图片，则删除循环使用的图片
+        if (this.imageSpe.texture != DefaultSpeImage)//如果不是默认图片，则删除循环使用的图片
         {
             UnityEngine.Object.DestroyImmediate(this.imageSpe.texture, true);
 
         }
-        imageSpe.texture = DefaultImage;
+        imageSpe.texture = DefaultSpeImage;
     }
     /// <summary>
     /// 刷新视图中的视频列表

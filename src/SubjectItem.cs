@@ -86,9 +86,11 @@ public class SubjectItem{
         imgBg.gameObject.SetActive(true);
         title = ItemData.title;
         // The previous non-default texture is destroyed before replacement, and a callback
-        // arriving after Clear does not assign its texture.
+        // arriving after Clear (downloadImg false) or after the item was filled again for another
+        // page (ItemData another entry, downloadImg set again) drops its texture.
         Singleton<NetworkManager>.Instance.Request(ItemData.image, (tex) =>
         {
+            if (!this.downloadImg || ItemData != data) { UnityEngine.Object.DestroyImmediate(tex, true); return; }
             if (this.image.texture != DefaultImage)//如果不是默认图片，则删除循环使用的图片
             {
                 UnityEngine.Object.DestroyImmediate(this.image.texture, true);

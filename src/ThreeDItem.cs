@@ -52,8 +52,12 @@ public class ThreeDItem : BaseItem
     public override void InitItem(InfoModel data)
     {
         ItemData = new ThreeDModel(data);
+        // Clear hides the button; the filled item shows it again.
+        btnEntry.gameObject.SetActive(true);
+        // A cover arriving after Clear, or after the item was filled again, is not shown.
+        ThreeDModel requested = ItemData;
         Singleton<UIRoot>.Instance.StartCoroutine(
-            WebRequest.GET(ItemData.ImgUrl, (WWW www) => { OnRequestDone(www); })
+            WebRequest.GET(ItemData.ImgUrl, (WWW www) => { if (ItemData == requested) OnRequestDone(www); })
         );
         // The title is set at once. The cover arrives later.
         SetVideoName();

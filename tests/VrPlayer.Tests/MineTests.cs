@@ -173,5 +173,25 @@ namespace VrPlayer.Tests
                 Assert.DoesNotContain("Error", output);
             }
         }
+
+        /// <summary>Local videos' thumbnails: back on the My tab after page 2, page 1's first video, which
+        /// has none, keeps the logo instead of the thumbnail loading for the page-2 video it showed.</summary>
+        [Fact]
+        public void LocalVideoTileRefilledDropsTheEarlierThumbnail()
+        {
+            using (PlayerRun run = PlayerRun.PastGuide())
+            {
+                for (int i = 0; i < 9; i++) LocalFile(run, "videos", "Clip" + i + ".mp4");
+                LocalFile(run, "videos", "Clip8.png");
+                const string Tile = "NativePage/Page/GridGroup/CacheItem0/";
+                var screens = PlayerRun.Screens(run.Play("click HomeMenu/GridGroup/MyBtn", "wait 1", "click MyPage/TitleBtns/NativeTitleBtn", "wait 1",
+                    "click MyPage/NativePage/Page/PageGroup1/TogglePageBtn1", "wait 1", "screen",
+                    "click HomeMenu/GridGroup/HotBtn", "wait 1", "click HomeMenu/GridGroup/MyBtn", "wait 1", "screen"));
+                Assert.Contains(Tile + "BtnGroup [image", screens[0]);
+                Assert.Contains(Tile + "TxtTitle \"Clip0\"", screens[1]);
+                Assert.Contains(Tile + "BtnGroup/Logo", screens[1]);
+                Assert.DoesNotContain(Tile + "BtnGroup [image", screens[1]);
+            }
+        }
     }
 }
