@@ -472,7 +472,10 @@ public class InteractivePlayerManager : MonoBehaviour
                     FinalPanel.SetActive(true);
                     ResetFinalListeners(OnP3Result, OnP3Q2ReselectAnswer, OnReselectPerson);
                 }
-                else if (currentTime >= P3_End.endTime - 300 && currentTime < P3_End.endTime + 500)
+                // Character three's and character one's end clips each lead back to the character
+                // choice when they end; character two's is the last clip of the file.
+                else if ((currentTime >= P3_End.endTime - 300 && currentTime < P3_End.endTime + 500)
+                    || (currentTime >= P1_End.endTime - 300 && currentTime < P1_End.endTime + 500))
                 {
                     player.Pause();
                     OnReselectPerson();
@@ -489,10 +492,14 @@ public class InteractivePlayerManager : MonoBehaviour
     private void ResetResultListeners(UnityEngine.Events.UnityAction OnNextQues, UnityEngine.Events.UnityAction OnReselectAnswer, UnityEngine.Events.UnityAction OnRselectPerson)
     {
         // The result panel is shared by all three characters. Clearing first leaves exactly one
-        // Next handler, the one for the current character.
+        // handler on each button, the one for the current character.
         btnResultNextQuestion.onClick.RemoveAllListeners();
+        btnResultReselectAnswer.onClick.RemoveAllListeners();
+        btnResultReselectPerson.onClick.RemoveAllListeners();
         //重新绑定
         btnResultNextQuestion.onClick.AddListener(OnNextQues);
+        btnResultReselectAnswer.onClick.AddListener(OnReselectAnswer);
+        btnResultReselectPerson.onClick.AddListener(OnRselectPerson);
     }
 
 
@@ -507,9 +514,11 @@ public class InteractivePlayerManager : MonoBehaviour
         // The final panel is shared too. Clearing prevents a press from also running an earlier
         // character's handlers.
         btnFinalViewResult.onClick.RemoveAllListeners();
+        btnFinalReselectAnswer.onClick.RemoveAllListeners();
         btnFinalReselectPerson.onClick.RemoveAllListeners();
         //重新绑定
         btnFinalViewResult.onClick.AddListener(OnViewResult);
+        btnFinalReselectAnswer.onClick.AddListener(OnReselectAnswer);
         btnFinalReselectPerson.onClick.AddListener(OnRselectPerson);
     }
 
@@ -594,7 +603,9 @@ public class InteractivePlayerManager : MonoBehaviour
         {
             if (player.Control != null)
             {
-                StartCoroutine(Delay(P2_End.beginTime + 300));
+                // P1_End begins where P3_End ends, so playback resumes 600 ms in, past the window
+                // after P3_End that leads back to the character choice.
+                StartCoroutine(Delay(P1_End.beginTime + 600));
             }
         }
     }

@@ -176,25 +176,34 @@ namespace VrPlayer.Tests
             }
         }
 
-        /// <summary>An interactive video: choose a character, answer a question, go on from the result,
-        /// answer the judge by nodding, see the final panel; Escape goes back to the menu.</summary>
+        /// <summary>An interactive video: choose a character, answer a question, choose again from the result,
+        /// answer again, go on, answer the judge by nodding, answer it again from the final panel, view
+        /// character one's ending, which leads back to the choice; Escape goes back to the menu.</summary>
         [Fact]
         public void InteractiveVideoChoiceQuestionResultJudgeAndBack()
         {
             using (PlayerRun run = Run())
             {
+                const string Canvas = "click BlackBackGround/Canvas/";
                 string output = run.Play("wait 1", "click HotPage/HotItem1/Image/BtnPlay", "wait 2", "screen",
-                    "click BlackBackGround/Canvas/ChoosePanel/P1", "wait 18", "screen",
-                    "click BlackBackGround/Canvas/QuestionOne/btnA", "wait 14", "screen",
-                    "click BlackBackGround/Canvas/ResultPanel/btnNextQuestion", "wait 9", "screen",
-                    "head nod", "wait 7", "screen", "key escape", "wait 2", "screen");
+                    Canvas + "ChoosePanel/P1", "wait 18", Canvas + "QuestionOne/btnA", "wait 14", Canvas + "ResultPanel/btnReselectPerson", "screen",
+                    Canvas + "ChoosePanel/P1", "wait 18", "screen",
+                    Canvas + "QuestionOne/btnA", "wait 14", "screen", Canvas + "ResultPanel/btnReselectAnswer", Canvas + "QuestionOne/btnA", "wait 14",
+                    Canvas + "ResultPanel/btnNextQuestion", "wait 9", "screen",
+                    "head nod", "wait 7", "screen", Canvas + "FinalPanel/btnReselectAnswer", "screen", "head nod", "wait 7",
+                    Canvas + "FinalPanel/btnViewResult", "wait 2", "screen", "wait 10", "screen", "key escape", "wait 2", "screen");
                 List<string> s = PlayerRun.Screens(output);
                 Assert.DoesNotContain("\n? ", output);
                 Assert.StartsWith("scene InteractiveVideo | view vr", s[0]);
-                Assert.Contains("Canvas/JudgePanel", s[3]);
-                Assert.Contains("55.0/240.0s paused", s[3]);
-                Assert.Contains("Canvas/FinalPanel/btnViewResult [button]", s[4]);
-                Assert.StartsWith("scene MainUI", s[5]);
+                Assert.Contains("Canvas/ChoosePanel/P1", s[1]);
+                Assert.Contains(" 0.0/240.0s paused", s[1]);
+                Assert.Contains("Canvas/JudgePanel", s[4]);
+                Assert.Contains("55.0/240.0s paused", s[4]);
+                Assert.Contains("Canvas/FinalPanel/btnViewResult [button]", s[5]);
+                Assert.Contains("Canvas/JudgePanel", s[6]);
+                Assert.InRange(At(s[7]), 214.5f, 218f);
+                Assert.Contains(" 0.0/240.0s paused", s[8]);
+                Assert.StartsWith("scene MainUI", s[9]);
             }
         }
 
