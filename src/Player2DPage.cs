@@ -394,8 +394,17 @@ public class Player2DPage:BasePlayerUIPage
             case VideoType.TopBottom180:
                 typeName = "上下180";
                 break;
+            case VideoType.LeftRight3D:
+                typeName = "左右3D";
+                break;
+            case VideoType.TopBottom3D:
+                typeName = "上下3D";
+                break;
             case VideoType.Common2D:
                 typeName = "原片";
+                break;
+            case VideoType.Cinema2D:
+                typeName = "影院2D";
                 break;
             default:
                 break;
@@ -524,7 +533,10 @@ public class Player2DPage:BasePlayerUIPage
 
     public override void OnBackClick()
     {
-        RecordPlayTime(AppConst.selectedVideoData.videoSetID, MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs());
+        if (MediaPlayerManager.MediaPlayer != null && MediaPlayerManager.MediaPlayer.Control != null)
+        {
+            RecordPlayTime(AppConst.selectedVideoData.videoSetID, MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs());
+        }
         CloseVideo();
         UIManager.ClosePage<Player2DPage>();
         AppConst.isAdsFinish = false;
@@ -627,13 +639,15 @@ public class Player2DPage:BasePlayerUIPage
         {
             return;
         }
+        //面板设置前记下加载状态是否改变
+        bool isChanged = loadingPanel.activeSelf != isBuffering;
         //进入VR后设备已经使用眼镜自带loading
         if (!BaseVRModule.SetupVRModule().IsVRMode())
         {
             loadingPanel.SetActive(isBuffering);
         }
 
-        if (loadingPanel.activeSelf != isBuffering && Singleton<LogFps>.Instance.isCanKeep)
+        if (isChanged && Singleton<LogFps>.Instance.isCanKeep && AppConst.statisticsData != null)
         {
             AppConst.statisticsData.loading_number += 1;
         }

@@ -413,7 +413,10 @@ public class PlayerCinema2dPage : BasePlayerUIPage
     public override void OnBackClick()
     {
         // Saves the resume point before CloseVideo, which would lose the current time.
-        RecordPlayTime(AppConst.selectedVideoData.videoSetID, MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs());
+        if (MediaPlayerManager.MediaPlayer != null && MediaPlayerManager.MediaPlayer.Control != null)
+        {
+            RecordPlayTime(AppConst.selectedVideoData.videoSetID, MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs());
+        }
         CloseVideo();
         UIManager.ClosePage<PlayerCinema2dPage>();
         base.OnBackClick();
@@ -533,6 +536,8 @@ public class PlayerCinema2dPage : BasePlayerUIPage
             return;
         }
 
+        // Taken before the panel is set, so the comparison sees the panel's previous state.
+        bool isChanged = loadingPanel.activeSelf != isBuffering;
         // In headset mode the panel stays as it is; only the flat view shows buffering here.
         if (!BaseVRModule.SetupVRModule().IsVRMode())
         {
@@ -542,7 +547,7 @@ public class PlayerCinema2dPage : BasePlayerUIPage
         // Counts only changes of state, so repeated buffering reports of the same kind are counted
         // once; in headset mode the panel does not follow, so counts there depend on its last
         // state.
-        if (loadingPanel.activeSelf != isBuffering && Singleton<LogFps>.Instance.isCanKeep)
+        if (isChanged && Singleton<LogFps>.Instance.isCanKeep)
         {
             AppConst.statisticsData.loading_number++;
         }
