@@ -34,6 +34,8 @@ public class Recommend2DPage : UIPage
 
 	private string encryptToken = string.Empty;
 
+	private Coroutine countdown;
+
 	public Recommend2DPage() : base(UIType.Root2D, UIMode.DoNothing)
 	{
 		this.uiPath = "UIPrefabs/Recommend2DPage";
@@ -72,14 +74,14 @@ public class Recommend2DPage : UIPage
 		BaseVRModule.SetupVRModule().EnableGyro(true);
 		this.toggleCollect.isOn = this.IsCollect();
 		this.RequestRecommend2D();
-		Singleton<UIRoot>.Instance.StartCoroutine(this.CountdownTimer2D());
+		this.countdown = Singleton<UIRoot>.Instance.StartCoroutine(this.CountdownTimer2D());
 	}
 
 	public override void Hide()
 	{
 		InputManager.OnEscapeClick -= new Action(this.OnBackClick);
-		// Stops every coroutine on the shared UIRoot, not only this page's countdown.
-		Singleton<UIRoot>.Instance.StopAllCoroutines();
+		// Stops only this page's countdown; other coroutines on the shared UIRoot run on.
+		Singleton<UIRoot>.Instance.StopCoroutine(this.countdown);
 		base.Hide();
 	}
 

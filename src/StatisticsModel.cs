@@ -110,8 +110,8 @@ public class StatisticsModel {
 		os_type = BaseDevice.GetDevice().GetSystemVersion();
 
 		if (AppConst.statisticsData != null) {
-			// This value is in milliseconds, taken from GetCurrentTimeMs.
-			AppConst.statisticsData.play_time = MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs().ToString();
+			// GetCurrentTimeMs gives milliseconds; play_time is in seconds.
+			AppConst.statisticsData.play_time = (MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs() / 1000f).ToString();
 			AppConst.statisticsData.fps = Singleton<LogFps>.Instance.fps.ToString();
 			// 视频加载时间 毫秒
 			AppConst.statisticsData.loading_time = Singleton<LogFps>.Instance.GetTimer().ToString();
