@@ -34,8 +34,6 @@ public class Recommend2DPage : UIPage
 
 	private string encryptToken = string.Empty;
 
-	private Coroutine countdown;
-
 	public Recommend2DPage() : base(UIType.Root2D, UIMode.DoNothing)
 	{
 		this.uiPath = "UIPrefabs/Recommend2DPage";
@@ -74,14 +72,14 @@ public class Recommend2DPage : UIPage
 		BaseVRModule.SetupVRModule().EnableGyro(true);
 		this.toggleCollect.isOn = this.IsCollect();
 		this.RequestRecommend2D();
-		this.countdown = Singleton<UIRoot>.Instance.StartCoroutine(this.CountdownTimer2D());
+		Singleton<UIRoot>.Instance.StartCoroutine(this.CountdownTimer2D());
 	}
 
 	public override void Hide()
 	{
 		InputManager.OnEscapeClick -= new Action(this.OnBackClick);
-		// Stops only this page's countdown; other coroutines on the shared UIRoot run on.
-		Singleton<UIRoot>.Instance.StopCoroutine(this.countdown);
+		// Stops every coroutine on the shared UIRoot, not only this page's countdown.
+		Singleton<UIRoot>.Instance.StopAllCoroutines();
 		base.Hide();
 	}
 
