@@ -129,10 +129,13 @@ namespace VrPlayer.Tests
         {
             using (PlayerRun run = Run("{\"FirstUseFlag\":1}"))
             {
-                string output = run.Play("wait 1", "click HotPage/HotItem3/Image/BtnPlay", "wait 2", "screen",
+                var commands = new List<string> { "wait 1", "click HotPage/HotItem3/Image/BtnPlay", "wait 2", "screen",
                     "click GuideCinema2dPage/Page1", "click PlayerCinema2dPage/BottomBar/BtnDualEye", "wait 1",
                     "click PlayerCinemaPage/BottomBar/BtnLockView", "screen", "point PlayerCinemaPage/BtnUnlockView", "wait 2", "screen",
-                    "key escape", "wait 2", "screen");
+                    "click PlayerCinemaPage/BottomBar/BtnLockView", "point PlayerCinemaPage/BtnUnlockView", "wait 0.8" };
+                for (int i = 0; i < 8; i++) commands.AddRange(new[] { "click PlayerCinemaPage/BottomBar/BtnLockView", "point PlayerCinemaPage/BtnUnlockView" });
+                commands.AddRange(new[] { "wait 0.6", "screen", "key escape", "wait 2", "screen" });
+                string output = run.Play(commands.ToArray());
                 List<string> s = PlayerRun.Screens(output);
                 Assert.StartsWith("scene Cinema | view phone", s[0]);
                 Assert.Contains("video " + First(run, "1032").sd_url, s[0]);
@@ -146,7 +149,9 @@ namespace VrPlayer.Tests
                 Assert.Contains("BottomBar/BtnLockView [button]", s[2]);
                 Assert.DoesNotContain("BtnUnlockView", s[2]);
                 Assert.DoesNotContain("== GazePage", s[2]);
-                Assert.StartsWith("scene MainUI", s[3]);
+                // Locked again in the frames after the gaze unlocks: one gaze loop at a time, whose second starts over.
+                Assert.Contains("BtnUnlockView [button]", s[3]);
+                Assert.StartsWith("scene MainUI", s[4]);
                 Assert.Contains("\"GuideCinema2dPageUseFlag\":1", File.ReadAllText(Path.Combine(run.Data, "PlayerPrefs.json")));
             }
         }
