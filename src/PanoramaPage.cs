@@ -450,10 +450,11 @@ public class PanoramaPage : UIPage
 
     private void GetChannelHotData(string data)
     {
-        // The recommended list is filled only once per page instance; later responses are ignored,
-        // and OnClickBtnBack checks this flag to skip a new request.
+        // The recommended list is filled only once per page instance; later responses only show it
+        // again, and OnClickBtnBack checks this flag to skip a new request.
         if (firstHot)
         {
+            HotSwitch(true);
             return;
         }
         firstHot = true;

@@ -216,9 +216,10 @@ public class ThreeDPage : UIPage
     private void GetChannelHotData(string data)
     {
         // The recommended list is filled only once for the life of this page. OnClickBtnBack
-        // relies on this and does not request it again.
+        // relies on this and does not request it again; a later reply only shows the list again.
         if (firstHot == true)
         {
+            HotSwitch(true);
             return;
         }
 

@@ -40,7 +40,8 @@ namespace VrPlayer.Tests
 
         /// <summary>Channel tab: VR recommendations; AllBtn lists the channels, the first channel's
         /// sub-channels and the first sub-channel's sets; another sub-channel lists its own, and so
-        /// does a channel with one sub-channel; BtnBack returns to the recommendations, Escape then leaves.</summary>
+        /// does a channel with one sub-channel; BtnBack returns to the recommendations, and so does the
+        /// tab after a subject opened from the channel view; Escape then leaves.</summary>
         [Fact]
         public void ChannelTabListsChannelsSubChannelsAndSets()
         {
@@ -52,7 +53,10 @@ namespace VrPlayer.Tests
                     "click PanormaPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1", "screen",
                     "click PanormaPage/PanoramaPage/ChildGroup/ChildToggle6", "wait 1", "screen",
                     "click PanormaPage/PanoramaPage/ToggleGroup/Toggle10", "wait 1", "screen",
-                    "click PanormaPage/PanoramaPage/BtnBack", "wait 1", "screen", "key escape", "wait 1");
+                    "click PanormaPage/PanoramaPage/BtnBack", "wait 1", "screen",
+                    "click PanormaPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1", "click HomeMenu/GridGroupSmall/SubjectBtn", "wait 1",
+                    "click SubjectPage/SubjectPanel/GridGroup/SubjectItem1/BtnEntry", "wait 1", "click HomeMenu/GridGroup/ChannelBtn", "wait 1", "screen",
+                    "key escape", "wait 1");
                 List<string> s = PlayerRun.Screens(output);
                 Assert.Contains("PanHotItem0/Image/TxtName \"" + cat.FindSet(cat.recommend["unity-vr"].sets[0]).name + "\"", s[0]);
                 Channel first = cat.vr_channels[0], last = cat.vr_channels.Last();
@@ -69,12 +73,15 @@ namespace VrPlayer.Tests
                 AssertTiles(s[3], "ChannelItem", "TxtName", Names(cat.SetsUnder(last.children[0].id)), 8);
                 Assert.Contains("PanHotGroup/AllBtn [button]", s[4]);
                 Assert.DoesNotContain("ChannelItem", s[4]);
+                Assert.Contains("PanHotGroup/AllBtn [button]", s[5]);
+                Assert.DoesNotContain("ChannelItem", s[5]);
                 Assert.Contains("Start: back to the phone's portrait app", output);
             }
         }
 
         /// <summary>Latest tab: AllBtn lists the 3D channels and the first one's sets; another channel
-        /// lists its own; Escape returns to the 3D recommendations.</summary>
+        /// lists its own; Escape returns to the 3D recommendations, and so does the tab after a subject
+        /// opened from the channel view.</summary>
         [Fact]
         public void LatestTabLists3DChannelsAndSets()
         {
@@ -83,7 +90,9 @@ namespace VrPlayer.Tests
                 Catalogue cat = run.Server.Catalogue;
                 string output = run.Play("wait 2", "click HomeMenu/GridGroup/LatestBtn", "wait 1",
                     "click ThreeDPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1", "screen",
-                    "click ThreeDPage/PanoramaPage/Toggle3DGroup/Toggle1", "wait 1", "screen", "key escape", "wait 1", "screen");
+                    "click ThreeDPage/PanoramaPage/Toggle3DGroup/Toggle1", "wait 1", "screen", "key escape", "wait 1", "screen",
+                    "click ThreeDPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1", "click HomeMenu/GridGroupSmall/SubjectBtn", "wait 1",
+                    "click SubjectPage/SubjectPanel/GridGroup/SubjectItem1/BtnEntry", "wait 1", "click HomeMenu/GridGroup/LatestBtn", "wait 1", "screen");
                 List<string> s = PlayerRun.Screens(output);
                 for (int i = 0; i < cat.threed_channels.Count; i++)
                 {
@@ -93,6 +102,8 @@ namespace VrPlayer.Tests
                 AssertTiles(s[1], "ChannelItem", "TxtName", Names(cat.SetsUnder(cat.threed_channels[1].id)), 8);
                 Assert.Contains("PanHotGroup/AllBtn [button]", s[2]);
                 Assert.DoesNotContain("ChannelItem", s[2]);
+                Assert.Contains("PanHotGroup/AllBtn [button]", s[3]);
+                Assert.DoesNotContain("ChannelItem", s[3]);
             }
         }
 
