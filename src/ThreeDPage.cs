@@ -252,6 +252,7 @@ public class ThreeDPage : UIPage
 
     private void GetChannelData(string data)
     {
+        isFirst = false;
         HotSwitch(false);
         PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
         DetailModel[] tempmodel = panoramaData.data;
@@ -366,8 +367,9 @@ public class ThreeDPage : UIPage
             {
                 pageNumber = 1;
                 pageListNumber = 1;
-                // While isFirst is true the stored page is kept, and RequestChannelList reads it
-                // back, so a restored channel opens on its remembered page instead of page 1.
+                // While isFirst is true (from Refresh until a channel list arrives) the stored page
+                // is kept, and RequestChannelList reads it back, so a restored channel opens on its
+                // remembered page instead of page 1.
                 if (!isFirst)
                 {
                     AppConst.threePageNumber = 1;

@@ -132,15 +132,17 @@ namespace VrPlayer.Tests
 
         /// <summary>Paging: a sub-channel of 90 sets has 12 pages; the right arrow shows pages 11-12,
         /// the last page holds the remaining 2, the left arrow returns to pages 1-10. The brands' last
-        /// page (paged by the program) holds the one brand left.</summary>
+        /// page (paged by the program) holds the one brand left. A 3D channel resumed on its page 2
+        /// opens another channel on page 1.</summary>
         [Fact]
         public void PagingLastPageAndPageGroupArrows()
         {
             Catalogue cat = Catalogue.Load(Path.Combine(AppContext.BaseDirectory, "catalogue.json"));
             VideoSet model = cat.SetsUnder("11")[0];
-            for (int i = 0; i < 80; i++)
+            for (int i = 0; i < 90; i++)
             {
                 VideoSet extra = JsonConvert.DeserializeObject<VideoSet>(JsonConvert.SerializeObject(model));
+                extra.channel = i < 80 ? extra.channel : "51";
                 extra.id = (9000 + i).ToString();
                 extra.name = "extra" + i;
                 cat.videosets.Add(extra);
@@ -157,7 +159,10 @@ namespace VrPlayer.Tests
                     "click PanormaPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1", "screen",
                     "click " + Group + "BtnRight/Btn", "wait 1", "screen", "click " + Group + "TogglePageBtn1", "wait 1", "screen",
                     "click " + Group + "BtnLeft/Btn", "wait 1", "screen",
-                    "click HomeMenu/GridGroupSmall/SpecialBtn", "wait 1", "click BrandPage/SpecialPanel/PageGroup1/TogglePageBtn1", "wait 1", "screen");
+                    "click HomeMenu/GridGroupSmall/SpecialBtn", "wait 1", "click BrandPage/SpecialPanel/PageGroup1/TogglePageBtn1", "wait 1", "screen",
+                    "click HomeMenu/GridGroup/LatestBtn", "wait 1", "click ThreeDPage/PanoramaPage/PanHotGroup/AllBtn", "wait 1",
+                    "click ThreeDPage/PanoramaPage/PageGroup1/TogglePageBtn1", "wait 1", "click HomeMenu/GridGroupSmall/HotBtn", "wait 1",
+                    "click HomeMenu/GridGroup/LatestBtn", "wait 1", "click ThreeDPage/PanoramaPage/Toggle3DGroup/Toggle1", "wait 1", "screen");
                 List<string> s = PlayerRun.Screens(output);
                 List<string> sets = Names(server.Catalogue.SetsUnder("11"));
                 Assert.Contains("TogglePageBtn9/Text \"10\"", s[0]);
@@ -173,6 +178,8 @@ namespace VrPlayer.Tests
                 Assert.Contains("TogglePageBtn0/Text \"1\"", s[3]);
                 AssertTiles(s[3], "ChannelItem", "TxtName", sets.Take(8).ToList(), 8);
                 AssertTiles(s[4], "SpecialItem", "TxtSpeName", cat.brands.Skip(8).Select(b => b.title).ToList(), 8);
+                Assert.Contains("TogglePageBtn0 [on]", s[5]);
+                AssertTiles(s[5], "ChannelItem", "TxtName", Names(server.Catalogue.SetsUnder(cat.threed_channels[1].id)), 8);
             }
         }
 
