@@ -207,10 +207,10 @@ public class MyPage : Galrinex.VrPlayer.Internal.UIPage
                 break;
 
         }
-        // Flipping the first page button forces a value-changed event even when its state would
-        // not otherwise change.
-        nativeTogglePageBtnList[0].isOn = !nativeTogglePageBtnList[0].isOn;
-        cacheTogglePageBtnList[0].isOn = !cacheTogglePageBtnList[0].isOn;
+        // Turns on the button of the page last chosen (page 1 at first), so the page loaded above
+        // shows as selected and is not reloaded.
+        nativeTogglePageBtnList[pageNumberNative - 10 * (nativePageListNumber - 1) - 1].isOn = true;
+        cacheTogglePageBtnList[pageNumber - 10 * (cachePageListNumber - 1) - 1].isOn = true;
         HomeMenuPage.MenuBig();
 
     }
@@ -590,8 +590,8 @@ public class MyPage : Galrinex.VrPlayer.Internal.UIPage
     private void OnClickNativeNextPage()
     {
         nativePageListNumber++;
-        LogUtil.Log("+++++page" + cachePage);
-        LogUtil.Log("+++++pageListNumber" + cachePageListNumber);
+        LogUtil.Log("+++++page" + nativePage);
+        LogUtil.Log("+++++pageListNumber" + nativePageListNumber);
         nativeTogglePageBtnList[0].isOn = !nativeTogglePageBtnList[0].isOn;
         NativePageManage();
     }

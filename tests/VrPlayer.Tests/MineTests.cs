@@ -31,14 +31,18 @@ namespace VrPlayer.Tests
             return file;
         }
 
+        /// <summary>The My tab lists the downloads and reopens on the page last chosen; a local video plays in the chosen mode.</summary>
         [Fact]
         public void MyTabListsDownloadsAndPlaysALocalVideoInTheChosenMode()
         {
             using (PlayerRun run = PlayerRun.PastGuide())
             {
-                Downloads(run, Download("1001", "5001", "雪山日出 第1集", Hd5001, "", "1", "40"));
+                Downloads(run, new[] { Download("1001", "5001", "雪山日出 第1集", Hd5001, "", "1", "40") }
+                    .Concat(Enumerable.Range(1, 16).Select(i => Download("1001", "5001", "D" + i, Hd5001, "", "1", "40"))).ToArray());
                 string video = LocalFile(run, "videos", "Beach.mp4");
                 string output = run.Play("click HomeMenu/GridGroup/MyBtn", "wait 1", "screen",
+                    "click MyPage/CachePage/Page/PageGroup1/TogglePageBtn2", "click HomeMenu/GridGroup/HotBtn", "wait 1",
+                    "click HomeMenu/GridGroup/MyBtn", "wait 1", "screen",
                     "click MyPage/TitleBtns/NativeTitleBtn", "wait 1", "screen",
                     "click MyPage/NativePage/Page/GridGroup/CacheItem0/BtnPlay", "wait 1",
                     "click SelectTypePage/PlayModeDailog/ToggleGrid/Toggle3", "click SelectTypePage/PlayModeDailog/OkBtn",
@@ -46,10 +50,12 @@ namespace VrPlayer.Tests
                 var screens = PlayerRun.Screens(output);
                 Assert.Contains("CacheItem0/TxtTitle \"雪山日出 第1集\"", screens[0]);
                 Assert.Contains("CacheItem0/TxtState \"40%  1MB/s\"", screens[0]);
-                Assert.Contains("NativePage/Page/GridGroup/CacheItem0/TxtTitle \"Beach\"", screens[1]);
-                Assert.Contains("scene VRPlayer", screens[2]);
-                Assert.Contains("video " + video + " ", screens[2]);
-                Assert.Contains("DropdownVideoType/Label \"左右180\"", screens[2]);
+                Assert.Contains("PageGroup1/TogglePageBtn2 [on]", screens[1]);
+                Assert.Contains("CacheItem0/TxtTitle \"D16\"", screens[1]);
+                Assert.Contains("NativePage/Page/GridGroup/CacheItem0/TxtTitle \"Beach\"", screens[2]);
+                Assert.Contains("scene VRPlayer", screens[3]);
+                Assert.Contains("video " + video + " ", screens[3]);
+                Assert.Contains("DropdownVideoType/Label \"左右180\"", screens[3]);
             }
         }
 
