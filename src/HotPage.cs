@@ -33,13 +33,13 @@ public class HotPage : UIPage
     {
         for (int i = 0; i < 7; ++i)
         {
-            GameObject itemGO = transform.Find("HotItem" + i).gameObject;
-            // Tiles whose object is null are skipped, so the list may hold fewer than 7 entries.
-            if (itemGO == null)
+            Transform itemTrans = transform.Find("HotItem" + i);
+            // Tiles missing from the prefab are skipped, so the list may hold fewer than 7 entries.
+            if (itemTrans == null)
             {
                 continue;
             }
-            HotItem item = new HotItem(itemGO);
+            HotItem item = new HotItem(itemTrans.gameObject);
             hotItemList.Add(item);
         }
 

@@ -102,13 +102,13 @@ public class PanoramaPage : UIPage
 
         for (int i = 0; i < 7; i++)
         {
-            GameObject hotObj = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i).gameObject;
+            Transform hotObj = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i);
 
             if (hotObj == null)
             {
                 continue;
             }
-            var item = new HotItem(hotObj);
+            var item = new HotItem(hotObj.gameObject);
             hotItemList.Add(item);
         }
 

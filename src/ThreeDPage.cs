@@ -102,14 +102,14 @@ public class ThreeDPage : UIPage
 
         for (int i = 0; i < 7; i++)
         {
-            GameObject hotitem = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i).gameObject;
+            Transform hotitem = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i);
 
             if (hotitem == null)
             {
                 continue;
             }
 
-            HotItem temp = new HotItem(hotitem);
+            HotItem temp = new HotItem(hotitem.gameObject);
             hotItemList.Add(temp);
         }
 
