@@ -302,6 +302,7 @@ public class SpePanPage : UIPage
                 pinpaibtnEntry[i].gameObject.SetActive(false);
                 img[i].SetActive(true);
                 itemList[i].Clear();
+                specialItemList[i].GetComponent<Button>().enabled = true;
                 specialItemList[i].GetComponent<EventTrigger>().enabled = true;
                 speItemList[i].InitItem(data.data[i + 4 * (pageNumber - 1)]);
             }
