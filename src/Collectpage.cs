@@ -114,8 +114,8 @@ public class Collectpage : UIPage
         // paired.
         InputManager.OnEscapeClick += OnClickBack;
         RequestCollectRecommend();
-        // Flipping the first toggle fires onValueChanged even when it was already on;
-        // OnClickPageToggle then returns early when the new state is off.
+        // Flipping the first toggle fires onValueChanged even when it was already on, as the page
+        // group keeps its one toggle on; OnClickPageToggle then finds page 1 already shown.
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
     }
 

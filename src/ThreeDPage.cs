@@ -441,7 +441,8 @@ public class ThreeDPage : UIPage
         LogUtil.Log("+++++pageListNumber" + pageListNumber);
         PageManage();
         // Flipping button 0 changes which group is shown. If it turns on, OnClickPageToggle loads
-        // the first page of the new group. If it was on, it turns off and nothing is requested.
+        // the first page of the new group. If it was on, the page group keeps it on and raises the
+        // change all the same, so that page loads too.
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
     }
 
