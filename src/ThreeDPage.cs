@@ -102,14 +102,14 @@ public class ThreeDPage : UIPage
 
         for (int i = 0; i < 7; i++)
         {
-            GameObject hotitem = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i).gameObject;
+            Transform hotitem = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i);
 
             if (hotitem == null)
             {
                 continue;
             }
 
-            HotItem temp = new HotItem(hotitem);
+            HotItem temp = new HotItem(hotitem.gameObject);
             hotItemList.Add(temp);
         }
 
@@ -216,9 +216,10 @@ public class ThreeDPage : UIPage
     private void GetChannelHotData(string data)
     {
         // The recommended list is filled only once for the life of this page. OnClickBtnBack
-        // relies on this and does not request it again.
+        // relies on this and does not request it again; a later reply only shows the list again.
         if (firstHot == true)
         {
+            HotSwitch(true);
             return;
         }
 
@@ -251,6 +252,7 @@ public class ThreeDPage : UIPage
 
     private void GetChannelData(string data)
     {
+        isFirst = false;
         HotSwitch(false);
         PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
         DetailModel[] tempmodel = panoramaData.data;
@@ -365,8 +367,9 @@ public class ThreeDPage : UIPage
             {
                 pageNumber = 1;
                 pageListNumber = 1;
-                // While isFirst is true the stored page is kept, and RequestChannelList reads it
-                // back, so a restored channel opens on its remembered page instead of page 1.
+                // While isFirst is true (from Refresh until a channel list arrives) the stored page
+                // is kept, and RequestChannelList reads it back, so a restored channel opens on its
+                // remembered page instead of page 1.
                 if (!isFirst)
                 {
                     AppConst.threePageNumber = 1;
@@ -438,7 +441,8 @@ public class ThreeDPage : UIPage
         LogUtil.Log("+++++pageListNumber" + pageListNumber);
         PageManage();
         // Flipping button 0 changes which group is shown. If it turns on, OnClickPageToggle loads
-        // the first page of the new group. If it was on, it turns off and nothing is requested.
+        // the first page of the new group. If it was on, the page group keeps it on and raises the
+        // change all the same, so that page loads too.
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
     }
 
