@@ -24,6 +24,7 @@ public class CinemaHallPage : UIPage
     private HallModel[] hallModels;
 
     private bool isNeedRefresh = false;
+    private Timer countDownTimer;
 
     public CinemaHallPage() : base(UIType.Root3D, UIMode.HideOther)
     {
@@ -74,8 +75,8 @@ public class CinemaHallPage : UIPage
             
     public override void Hide()
     {        
-        // Every proxy callback and the escape handler are removed on Hide, so responses that
-        // arrive later do not touch a hidden page.
+        // Every proxy callback, the escape handler and the countdown are removed on Hide, so
+        // responses that arrive later do not touch a hidden page.
         CancelCallback();
         base.Hide();
     }
@@ -96,6 +97,7 @@ public class CinemaHallPage : UIPage
     
     private void CloseTimePanal()
     {        
+        Timer.Cancel(countDownTimer);
         tipPanel.SetActive(false);
         HomeMenuPage.toggleHotSmall.isOn = true;        
     }
@@ -246,8 +248,10 @@ public class CinemaHallPage : UIPage
         Utils.CheckNetState(() =>
         {
             string userId = UserDataProxy.Instance.Model.id;
-            // This uses += and CancelCallback removes it on entering or leaving, so repeated
-            // clicks before a response add one handler each.
+            // Removing the handler before adding it keeps a single EnterCinema subscription however
+            // often the room is clicked before a response; CancelCallback removes it on entering or
+            // leaving.
+            CinemaRoomProxy.Instance.OnRespond -= EnterCinema;
             CinemaRoomProxy.Instance.OnRespond += EnterCinema;
             CinemaRoomProxy.Instance.RequestDetails(userId, cinemaId, roomId);
         });
@@ -262,6 +266,7 @@ public class CinemaHallPage : UIPage
         CinemaRoomListProxy.Instance.OnRespond -= SetRoomList;
         CinemaRoomProxy.Instance.OnRespond -= EnterCinema;
         InputManager.OnEscapeClick -= OnClickBack;
+        Timer.Cancel(countDownTimer);
         hallItem.RemoveCallback();
     }
 
@@ -295,9 +300,10 @@ public class CinemaHallPage : UIPage
         }
         MonoExtention.ActiveObj(tipPanel, 1 == accountStatus ? false : true);
         // The tip counts down from 10 seconds: after 3.4 seconds FloorToInt gives 3, so the text
-        // shows 7, and when the timer ends the page returns to the Start scene.
+        // shows 7, and when the timer ends the page returns to the Start scene, unless the tip was
+        // cancelled or the page left first.
         int totalTime = 10;
-        Timer.Register(totalTime, () =>
+        countDownTimer = Timer.Register(totalTime, () =>
         {
             MonoExtention.ActiveObj(tipPanel, false);
             SceneController.LoadScene("Start");

@@ -25,10 +25,10 @@ public class CinemaRoomListProxy
         MessageDispatcher.Instance.RegisterHandler(Protocal.GetRoomList, delegate(string data)
         {
             LogUtil.Log("==============房间列表信息==========="+data);
-            model = JsonUtility.FromJson<CinemaRoomListModel>(data);
+            Model = JsonUtility.FromJson<CinemaRoomListModel>(data);
             if (OnRespond != null)
             {
-                OnRespond(model);
+                OnRespond(Model);
             }
         });
     }

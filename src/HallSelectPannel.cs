@@ -101,9 +101,9 @@ public class HallSelectPannel
             tipsBg.SetActive(false);
         }
         LogUtil.Log("频道列表数" + channelModel.schoolarea.Length);
-        // The expand button appears only when there are more channels than top-row children, e.g.
-        // 5 channels with 4 top children shows it.
-        addBtn.gameObject.SetActive(channelModel.schoolarea.Length > upTran.childCount && (channelModel.schoolarea.Length != 0) ? true : false);
+        // The expand button appears only when there are more channels than the top row shows (its
+        // children less the all-rooms toggle), e.g. 4 channels with 4 top children shows it.
+        addBtn.gameObject.SetActive(channelModel.schoolarea.Length > upTran.childCount - 1 && (channelModel.schoolarea.Length != 0) ? true : false);
         // The loop covers every entry in channels (top children minus the all toggle, plus panel
         // children); extra schoolarea entries beyond that are not shown.
         for (int i = 0; i < upTran.childCount + seleclPanel.childCount - 1; i++)
@@ -368,6 +368,7 @@ public class GroupItem
     private GameObject obj;
     private SingleRoomModel roomModel;
     private Transform itemTran;
+    private Sprite defaultHead;
 
     /// <summary>
     /// The enter handler reads roomModel at click time, so it follows whatever room Init last
@@ -379,6 +380,9 @@ public class GroupItem
         enterBtn = go.transform.FindChild("EnterBtn").GetComponent<Button>();
         name = go.transform.FindChild("Name").GetComponent<Text>();
         itemTran = go.transform.FindChild("MemberList").GetComponent<Transform>();
+        // The prefab's avatar sprite is read before any download replaces it; it is shared by
+        // every slot and never destroyed.
+        defaultHead = itemTran.GetChild(0).GetChild(0).GetComponent<Image>().sprite;
         enterBtn.onClick.AddListener(() =>
         {
             page.EnterCinemaRoom(roomModel.hallId.ToString(), roomModel.id.ToString());
@@ -474,13 +478,30 @@ public class GroupItem
     /// <param name="url">URL.</param>
     void RefreshHead(Image image, string url)
     {
+        // The previous user's avatar goes at once, so a user without one, or whose one is still
+        // loading, shows the default head.
+        if (image.sprite != defaultHead)
+        {
+            UnityEngine.Object.DestroyImmediate(image.sprite, true);
+            image.sprite = defaultHead;
+        }
         if (!string.IsNullOrEmpty(url))
         {
+            SingleRoomModel room = roomModel;
             Singleton<NetworkManager>.Instance.Request(url, (Texture2D tex) =>
                 {
+                    // A reply that comes after the slot took another room is dropped.
+                    if (room != roomModel)
+                    {
+                        UnityEngine.Object.DestroyImmediate(tex, true);
+                        return;
+                    }
                     // The previous sprite is destroyed before it is replaced so repeated refreshes
-                    // do not pile up sprites.
-                    UnityEngine.Object.DestroyImmediate(image.sprite, true);
+                    // do not pile up sprites; the default head stays.
+                    if (image.sprite != defaultHead)
+                    {
+                        UnityEngine.Object.DestroyImmediate(image.sprite, true);
+                    }
                     image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
                 });
         }

@@ -79,16 +79,20 @@ namespace VrPlayer.Tests
         }
 
         /// <summary>Halls: the hall list with the first hall's panel, the room picker with its channels,
-        /// members, help number and pages, a channel's rooms, and entering a room loads the live room.</summary>
+        /// members, help number and pages, a channel's rooms, a hall of four channels (one past the
+        /// top row) offers the overflow row, and entering a room loads the live room.</summary>
         [Fact]
         public void HallsRoomPickerAndEnter()
         {
             using (PlayerRun run = PlayerRun.PastGuide())
             {
+                // The second hall gets four channels on this run's own server, before the program asks.
+                run.Server.Catalogue.halls[1].channels.AddRange(new[] { "南区", "北区" });
                 string output = run.Play(Hall, "wait 1", "screen", Picker, "wait 1",
                     "click CinemaHallPage/Bg/SelectPanel/tipsBtn", "click CinemaHallPage/Bg/SelectPanel/AddBtn", "screen",
                     "click CinemaHallPage/Bg/SelectPanel/NextBtn", "screen",
                     "click CinemaHallPage/Bg/SelectPanel/UpToggleList/Toggle2", "wait 1", "screen",
+                    "click CinemaHallPage/Bg/ToggleGroup/Toggle1", "wait 1", Picker, "wait 1", "screen",
                     "click CinemaHallPage/" + Rooms + "Item0/EnterBtn", "wait 3", "screen");
                 var screens = PlayerRun.Screens(output);
                 Assert.Contains("Bg/ToggleGroup/Toggle0 [on]", screens[0]);
@@ -107,8 +111,9 @@ namespace VrPlayer.Tests
                 Assert.DoesNotContain("Item1/", screens[2]);
                 Assert.Contains(Rooms + "Item0/Name \"三号放映室\"", screens[3]);
                 Assert.DoesNotContain("Item1/", screens[3]);
-                Assert.StartsWith("scene LiveCinema", screens[4]);
-                Assert.Contains("== PlayerLiveCinemaPage(Clone)", screens[4]);
+                Assert.Contains("Bg/SelectPanel/AddBtn [button]", screens[4]);
+                Assert.StartsWith("scene LiveCinema", screens[5]);
+                Assert.Contains("== PlayerLiveCinemaPage(Clone)", screens[5]);
             }
         }
 
