@@ -77,17 +77,19 @@ public class LiveCinemaVideoListPage : BasePlayerUIPage
         {
             long beginTime = data[ix].start_time;
             long endTime = beginTime + data[ix].video_length;
-            // The first entry, or any entry with start_time 0, is taken as is.
-            if ((now > beginTime && now < endTime) || ix < 1 || beginTime == 0)
+            // The entry airing now, or the first with start_time 0, is taken as is.
+            if ((now > beginTime && now < endTime) || beginTime == 0)
             {
                 urls = new string[] { data[ix].posts.shu, data[ix].posts.heng };
 
                 break;
             }
-            // Otherwise the previous entry is used; the loop always stops after one pass, so only
-            // entries 0 and 1 are ever read. An empty array returns two null urls.
-            urls = new string[] { data[ix - 1].posts.shu, data[ix - 1].posts.heng };
-            break;
+            // Until one is found the first entry's posters are kept, so with none airing the first
+            // entry is shown. An empty array returns two null urls.
+            if (ix < 1)
+            {
+                urls = new string[] { data[ix].posts.shu, data[ix].posts.heng };
+            }
         }
         return urls;
     }

@@ -30,11 +30,11 @@ public class LiveMediaPlayerManager : BaseMediaPlayerManager<LiveMediaPlayerMana
 
     public static void RealtimeTalkSwitch(bool isOn)
     {
+        // The flag follows every request, so a page subscribing later reads the state it asks for.
+        isRealtimeTalk = isOn;
         if (OnRealTimeUISwitch != null)
         {
             OnRealTimeUISwitch(isOn);
-            // The flag changes only when at least one listener is subscribed.
-            isRealtimeTalk = isOn;
         }
     }
 }

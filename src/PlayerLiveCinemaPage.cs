@@ -62,6 +62,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     SpriteState btnHideCinemaListSprState;
     SpriteState btnOpenRealtimeTalkSprState;
     SpriteState btnCloseRealtimeTalkSprState;
+    SpriteState btnOpenDanmukuSprState;
+    SpriteState btnCloseDanmukuSprState;
     SpriteState btnOpenVideoListSprState;
     SpriteState btnCloseVideoListSprState;
     SpriteState btnOpenHistoryDanmukuSprState;
@@ -136,11 +138,9 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         tempBtnCloseDanmuku = TopFuncBar.transform.FindChild("TopFuncPanel/tempBtnCloseDanmuku").GetComponent<Button>();
         btnSpriteTemp[10] = btnOpenDanmuku.image.sprite;
         btnSpriteTemp[11] = tempBtnCloseDanmuku.image.sprite;
-        // These two lines write the realtime talk sprite-state fields with the danmuku buttons'
-        // states, and OnDanmukuSwitch reads them back from those fields.
-        btnOpenRealtimeTalkSprState = btnOpenDanmuku.spriteState;
+        btnOpenDanmukuSprState = btnOpenDanmuku.spriteState;
         // The value read from the close button here is the one shown when bullets are turned off.
-        btnCloseRealtimeTalkSprState = tempBtnCloseDanmuku.spriteState;
+        btnCloseDanmukuSprState = tempBtnCloseDanmuku.spriteState;
         btnOpenDanmuku.onClick.AddListener(OnDanmukuSwitch);
 
         tempBtnCloseDanmuku.gameObject.SetActive(false);
@@ -317,12 +317,18 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         Singleton<RoomManager>.Instance.JoinRoom();
         LiveMediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
 
-        // Both flags start false, so these two calls switch on-screen bullets and the history list
-        // on each time the page is shown; calling them again would turn them off.
-        OnDanmukuSwitch();
+        // On-screen bullets and the history list are switched on each time the page is shown; a
+        // switch already on from an earlier showing is left on.
+        if (!isDanmukuOpen)
+        {
+            OnDanmukuSwitch();
+        }
         // Opening the history list here also drains any messages queued while both switches were
         // off.
-        OnDanmukuListSwitch();
+        if (!isDanmukuListOpen)
+        {
+            OnDanmukuListSwitch();
+        }
 
         // The microphone starts off; realtime talk and recording turn audio on only on request.
         Singleton<VoiceManager>.Instance.ToggleMicrophone(false);
@@ -409,9 +415,13 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         string data = string.Format("{0}:{1}:{2}", UserDataProxy.Instance.Model.id, CinemaRoomProxy.Instance.Model.room.hallId, CinemaRoomProxy.Instance.Model.room.id);
 
         // Order matters: the voice room is left first, and only its exit callback asks the cinema
-        // room to release this user; the page closes only after both exits report back.
-        Singleton<VoiceManager>.Instance.OnVoiceExit += () =>
+        // room to release this user; the page closes only after both exits report back. The
+        // handler removes itself, so a later back press adds its own instead of running this one
+        // again with its exit request.
+        System.Action onVoiceExit = null;
+        onVoiceExit = () =>
         {
+            Singleton<VoiceManager>.Instance.OnVoiceExit -= onVoiceExit;
             // Resetting before assigning keeps a single exit handler, so a repeated back press
             // does not close the pages twice.
             CinemaRoomProxy.Instance.OnSelfExitRoom = null;
@@ -430,6 +440,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
             };
             CinemaRoomProxy.Instance.RequestExitRoom(data);
         };
+        Singleton<VoiceManager>.Instance.OnVoiceExit += onVoiceExit;
         // The subscription above is made before ExitRoom is called, so a synchronous OnVoiceExit
         // is not missed.
         Singleton<VoiceManager>.Instance.ExitRoom();
@@ -671,7 +682,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     void OnRecordMsgClick()
     {
         //在使用录音识别时，关闭实时通话（解决音频与语音识别冲突）
-        if (isRealtimeTalk)
+        // isRealtimeTalk is false while the voices are heard, so only then are they muted here.
+        if (!isRealtimeTalk)
         {
             isRealtimeTalkPreDanmuku = true;
             OnRealtimeTalkSwitch();
@@ -831,7 +843,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         if (isDanmukuOpen)
         {
             btnOpenDanmuku.image.sprite = btnSpriteTemp[10];
-            btnOpenDanmuku.spriteState = btnCloseRealtimeTalkSprState;
+            btnOpenDanmuku.spriteState = btnCloseDanmukuSprState;
 
             DanmukuDispalyer.SetActive(false);
             danmukuPlayer.enable = false;
@@ -846,7 +858,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         else
         {
             btnOpenDanmuku.image.sprite = btnSpriteTemp[11];
-            btnOpenDanmuku.spriteState = btnOpenRealtimeTalkSprState;
+            btnOpenDanmuku.spriteState = btnOpenDanmukuSprState;
             LogUtil.Log("@dev 打开弹幕");
             DanmukuDispalyer.SetActive(true);
             danmukuPlayer.enable = true;

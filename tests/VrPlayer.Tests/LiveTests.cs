@@ -147,6 +147,8 @@ namespace VrPlayer.Tests
                 Assert.Contains("sliderVolume [slider 0.8]", screens[2]);
                 Assert.Contains("phone: volume 0.8", File.ReadAllText(Path.Combine(run.Data, "Player.log")));
                 Assert.Contains("txtTalkContent \"开场了\"", screens[3]);
+                // Recording mutes the room's voices and the sentence brings them back.
+                Assert.Matches("loudspeaker on: False[\\s\\S]*loudspeaker on: True", File.ReadAllText(Path.Combine(run.Data, "Player.log")));
                 Assert.Contains("DanmukuDisplayer/Bullet \"开场了\"", screens[4]);
                 Assert.Contains("DanmukuHistoryList/Row \"林夏: 开场了\"", screens[4]);
                 Assert.StartsWith("scene MainUI", screens[5]);
