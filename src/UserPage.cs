@@ -161,16 +161,23 @@ public class UserPage : UIPage
     /// <param name="imgUrl"></param>
     private void DownTexture(RawImage bigImg, RawImage smallImg, string imgUrl)
     {
+        UserData owner = ud;
         Singleton<NetworkManager>.Instance.Request(imgUrl, delegate (Texture2D tex)
         {
+            // A photo of a viewer no longer shown is dropped, so it lands in no slot after Clear.
+            if (owner != ud)
+            {
+                Object.DestroyImmediate(tex, true);
+                return;
+            }
             // The old texture is destroyed before the new one is set, except the shared default,
-            // which must survive for every slot.
+            // which must survive for every slot; the two slots share one texture, destroyed once.
             if (bigImg.texture != DefaultImage)
             {
                 Object.DestroyImmediate(bigImg.texture, true);
             }
             bigImg.texture = tex;
-            if (smallImg.texture != DefaultImage)
+            if (smallImg.texture != DefaultImage && smallImg.texture != null)
             {
                 Object.DestroyImmediate(smallImg.texture, true);
             }
@@ -180,8 +187,14 @@ public class UserPage : UIPage
     }
     private void DownTexture(RawImage bigImg, string imgUrl)
     {
+        UserData owner = ud;
         Singleton<NetworkManager>.Instance.Request(imgUrl, delegate (Texture2D tex)
         {
+            if (owner != ud)
+            {
+                Object.DestroyImmediate(tex, true);
+                return;
+            }
             if (bigImg.texture != DefaultImage)
             {
                 Object.DestroyImmediate(bigImg.texture, true);
@@ -255,12 +268,19 @@ public class UserPage : UIPage
                 Object.DestroyImmediate(photoSmallList[i].texture, true);
                 photoSmallList[i].texture = DefaultImage;
             }
+            // The grid photo shares the thumbnail's texture, so one destroyed above is not
+            // destroyed again.
             if (photoBigList[i].texture != DefaultImage)
             {
-                Object.DestroyImmediate(photoBigList[i].texture, true);
+                if (photoBigList[i].texture != null)
+                {
+                    Object.DestroyImmediate(photoBigList[i].texture, true);
+                }
                 photoBigList[i].texture = DefaultImage;
             }
         }
+        // The enlarged view showed one of those textures.
+        bigPhotoImgBig.texture = DefaultImage;
     }
     /// <summary>
     /// 返回相应事件
