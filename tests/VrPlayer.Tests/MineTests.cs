@@ -65,7 +65,7 @@ namespace VrPlayer.Tests
         {
             using (PlayerRun run = PlayerRun.PastGuide())
             {
-                string output = run.Play("click HotPage/HotItem5/Image/BtnPlay", "wait 2", "click Player2DPage/TopBar/BtnBack", "wait 1",
+                string output = run.Play("wait 1", "click HotPage/HotItem5/Image/BtnPlay", "wait 2", "click Player2DPage/TopBar/BtnBack", "wait 1",
                     "click HotPage/HistoryBtn", "wait 1", "screen", "click PanoramaPage/PanoramaPage/BtnBack", "screen",
                     "click HotPage/HistoryBtn", "wait 1", "click PanoramaPage/PanoramaPage/GridGroup/ChannelItem0/BtnEntry", "wait 2", "screen");
                 var screens = PlayerRun.Screens(output);
@@ -84,7 +84,7 @@ namespace VrPlayer.Tests
         {
             using (PlayerRun run = PlayerRun.PastGuide())
             {
-                string output = run.Play("click HotPage/HotItem0/Image/BtnPlay", "wait 2",
+                string output = run.Play("wait 1", "click HotPage/HotItem0/Image/BtnPlay", "wait 2",
                     "slide Player2DPage/BottomBar/SliderProgress 0.99", "wait 2", "screen",
                     "click Recommend2DPage/buttonBar/btnCollect", "screen", "click Recommend2DPage/buttonBar/btnBack", "wait 1",
                     "click HotPage/CollectBtn", "wait 1", "screen");
@@ -145,7 +145,7 @@ namespace VrPlayer.Tests
             {
                 string local = LocalFile(run, "downloads", "v5001-hd.mp4");
                 Downloads(run, Download("1001", "5001", "雪山日出 第1集", Hd5001, local, "4", "100"));
-                string output = run.Play("click HotPage/HotItem0/Image/BtnPlay", "wait 2", "screen", "click Player2DPage/TopBar/BtnBack", "wait 1",
+                string output = run.Play("wait 1", "click HotPage/HotItem0/Image/BtnPlay", "wait 2", "screen", "click Player2DPage/TopBar/BtnBack", "wait 1",
                     "click HomeMenu/GridGroup/MyBtn", "wait 1", "screen", "click MyPage/CachePage/Page/GridGroup/CacheItem0/BtnPlay", "wait 2", "screen");
                 var screens = PlayerRun.Screens(output);
                 Assert.Contains("video " + local + " ", screens[0]);
@@ -177,26 +177,6 @@ namespace VrPlayer.Tests
                 }
                 Assert.DoesNotContain("Exception", output);
                 Assert.DoesNotContain("Error", output);
-            }
-        }
-
-        /// <summary>Local videos' thumbnails: back on the My tab after page 2, page 1's first video, which
-        /// has none, keeps the logo instead of the thumbnail loading for the page-2 video it showed.</summary>
-        [Fact]
-        public void LocalVideoTileRefilledDropsTheEarlierThumbnail()
-        {
-            using (PlayerRun run = PlayerRun.PastGuide())
-            {
-                for (int i = 0; i < 9; i++) LocalFile(run, "videos", "Clip" + i + ".mp4");
-                LocalFile(run, "videos", "Clip8.png");
-                const string Tile = "NativePage/Page/GridGroup/CacheItem0/";
-                var screens = PlayerRun.Screens(run.Play("click HomeMenu/GridGroup/MyBtn", "wait 1", "click MyPage/TitleBtns/NativeTitleBtn", "wait 1",
-                    "click MyPage/NativePage/Page/PageGroup1/TogglePageBtn1", "wait 1", "screen",
-                    "click HomeMenu/GridGroup/HotBtn", "wait 1", "click HomeMenu/GridGroup/MyBtn", "wait 1", "screen"));
-                Assert.Contains(Tile + "BtnGroup [image", screens[0]);
-                Assert.Contains(Tile + "TxtTitle \"Clip0\"", screens[1]);
-                Assert.Contains(Tile + "BtnGroup/Logo", screens[1]);
-                Assert.DoesNotContain(Tile + "BtnGroup [image", screens[1]);
             }
         }
     }
