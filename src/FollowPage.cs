@@ -15,7 +15,7 @@ public class FollowPage : UIPage
     private GameObject Guide;
     private GameObject Guide1;
     private GameObject Guide2;
-    private Button btnPlay;
+    private Button btnGuide1;
     private Button btnGuide2;
 
     public FollowPage()
@@ -32,8 +32,8 @@ public class FollowPage : UIPage
         Guide = go.transform.Find("Guide").gameObject;
 
         Guide1 = go.transform.Find("Guide1").gameObject;
-        btnPlay = Guide1.transform.FindChild("BtnPlay").GetComponent<Button>();
-        btnPlay.onClick.AddListener(GuidePlay);
+        btnGuide1 = Guide1.transform.FindChild("BtnPlay").GetComponent<Button>();
+        btnGuide1.onClick.AddListener(GuidePlay);
 
         Guide2 = go.transform.Find("Guide2").gameObject;
         btnGuide2 = Guide2.transform.FindChild("BtnPlay").GetComponent<Button>();

@@ -45,7 +45,7 @@ public class GazePage : UIPage
     public override void Refresh()
     {
         // The coroutine runs on UIRoot, so it outlives this page object; Hide stops it by clearing
-        // flag, and a new Refresh stops the previous one so only one loop runs.
+        // isTriggering, and a new Refresh stops the previous one so only one loop runs.
         if (null != triggerLoop)
         {
             Singleton<UIRoot>.Instance.StopCoroutine(triggerLoop);
@@ -54,21 +54,21 @@ public class GazePage : UIPage
     }
     public override void Hide()
     {
-        flag = false;
+        isTriggering = false;
         base.Hide();
     }
-    bool flag;
+    bool isTriggering;
     Coroutine triggerLoop;
     IEnumerator TriggerButton()
     {
-        flag = true;
+        isTriggering = true;
 
-        while (flag)
+        while (isTriggering)
         {
             Vector3 headPos = GvrViewer.Instance.HeadPose.Position;
 
-            Quaternion dir = GvrViewer.Instance.HeadPose.Orientation;
-            Vector3 direction = dir * Vector3.forward;
+            Quaternion headOrientation = GvrViewer.Instance.HeadPose.Orientation;
+            Vector3 direction = headOrientation * Vector3.forward;
             // Only pitch is kept: the ray stays in the YZ plane, so yaw and roll of the head do
             // not move the cursor. For example, looking 30° up gives a pitch of 30°.
             float devicePitch = Mathf.Rad2Deg * Mathf.Asin(direction.y);
@@ -89,14 +89,14 @@ public class GazePage : UIPage
                     {
                         btnUnlockView = hit.transform.GetComponent<Button>();
                     }
-                    PointerEventData ped = new PointerEventData(EventSystem.current);
+                    PointerEventData eventData = new PointerEventData(EventSystem.current);
                     btnUnlockView.image.sprite = btnUnlockView.spriteState.pressedSprite;
                     clickTime += Time.deltaTime;
                     // Dwell threshold is 1 second; the timer resets after a click, so continued
                     // gaze clicks again each second.
                     if (clickTime >= 1f)
                     {
-                        hit.transform.GetComponent<Button>().OnPointerClick(ped);
+                        hit.transform.GetComponent<Button>().OnPointerClick(eventData);
                         clickTime = 0;
                         isShowGaze = false;
                     }

@@ -1,4 +1,3 @@
-using System;
 using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,7 +36,7 @@ public class StatusPage : UIPage
 		if (this.timer == null)
 		{
 			// Created once, then paused in Hide and resumed on later shows.
-			this.timer = Timer.Register(0.5f, null, new Action<float>(this.CheckStatus), true, false, null);
+			this.timer = Timer.Register(0.5f, null, this.CheckStatus, true, false, null);
 		}
 		else
 		{
@@ -57,7 +56,7 @@ public class StatusPage : UIPage
 		// Advances by a fifth of each elapsed interval; with 0.5 s ticks the text changes about
 		// every 5 s.
 		this.counter += time * 0.2f;
-		int num = Mathf.FloorToInt(this.counter) % this.status.Length;
-		this.txtStatus.text = this.status[num];
+		int statusIndex = Mathf.FloorToInt(this.counter) % this.status.Length;
+		this.txtStatus.text = this.status[statusIndex];
 	}
 }
