@@ -32,10 +32,10 @@ public class UnityHttp:INetwork
         // The cache is keyed by url alone, so a cached call returns the stored reply whatever data
         // is sent now.
         if(cache){
-            string cache_str=string.Empty;
-            if(cacheDataDic.TryGetValue(url,out cache_str)){
+            string cachedReply=string.Empty;
+            if(cacheDataDic.TryGetValue(url,out cachedReply)){
                 if(onRespond!=null){
-                    onRespond(cache_str);
+                    onRespond(cachedReply);
                 }
                 return;
             }
@@ -63,10 +63,10 @@ public class UnityHttp:INetwork
         // when GET ends.
         if(canRequestTexture && textureQueue.Count>0){
             string url=textureQueue.Peek();
-            Action<Texture2D> value =null;
-            if(textureReqDic.TryGetValue(url,out value)){
+            Action<Texture2D> onRespond =null;
+            if(textureReqDic.TryGetValue(url,out onRespond)){
                 canRequestTexture=false;
-                UIRoot.Instance.StartCoroutine(GET(url, value));
+                UIRoot.Instance.StartCoroutine(GET(url, onRespond));
                 textureQueue.Dequeue();
                 textureReqDic.Remove(url);
             }
@@ -106,8 +106,8 @@ public class UnityHttp:INetwork
     {
         urlQueue.Enqueue(url);
         WWWForm form = new WWWForm();
-        foreach (KeyValuePair<string, string> post_arg in post){
-            form.AddField(post_arg.Key, post_arg.Value);
+        foreach (KeyValuePair<string, string> field in post){
+            form.AddField(field.Key, field.Value);
         }
         WWW www = new WWW(url, form);
         yield return www;
@@ -133,9 +133,9 @@ public class UnityHttp:INetwork
             // A reply not wrapped in braces is treated as reversed Base64, so it is reversed back
             // and then decoded.
             if(!serverData.StartsWith("{")||!serverData.EndsWith("}")){
-                char[]arr=serverData.ToCharArray();
-                Array.Reverse(arr);
-                serverData=Utils.DecodeBase64(new string(arr));
+                char[]chars=serverData.ToCharArray();
+                Array.Reverse(chars);
+                serverData=Utils.DecodeBase64(new string(chars));
             }
             if (onRespond!=null){
                 onRespond.Invoke(serverData);
@@ -152,14 +152,12 @@ public class UnityHttp:INetwork
 
     private bool HasCachedTexture(ref string url){
         bool hasCached=false;
-        string directory=Application.temporaryCachePath;
+        string filePath=Application.temporaryCachePath;
         // The file name is a 64-bit hash of the url, so each url maps to one file.
-        directory+="/"+Utils.GetInt64HashCode(url);
-        string saasPath=directory;
-        bool isCached=false;
-        isCached=System.IO.File.Exists(directory) && !CheckFileOutOfDate(directory);
+        filePath+="/"+Utils.GetInt64HashCode(url);
+        bool isCached=System.IO.File.Exists(filePath) && !CheckFileOutOfDate(filePath);
         if (isCached){
-            url="file://" +saasPath;
+            url="file://" +filePath;
             hasCached=true;
         }
         return hasCached;

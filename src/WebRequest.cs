@@ -14,7 +14,7 @@ public class WebRequest
     /// <summary>
     /// 连接超时
     /// </summary>
-    const float m_DefaultTimeOut = 30;
+    const float m_ConnectTimeout = 30;
     /// <summary>
     /// 请求超时
     /// </summary>
@@ -26,7 +26,7 @@ public class WebRequest
     /// </summary>
     public static void InitTimeOut()
     {
-        HTTPManager.ConnectTimeout = TimeSpan.FromSeconds(m_DefaultTimeOut);
+        HTTPManager.ConnectTimeout = TimeSpan.FromSeconds(m_ConnectTimeout);
         HTTPManager.RequestTimeout = TimeSpan.FromSeconds(m_RequestTimeout);
     }
 
@@ -51,11 +51,11 @@ public class WebRequest
         }
         else
         {
-            Singleton<UIRoot>.Instance.StartCoroutine(GET(url, (HTTPResponse www) =>
+            Singleton<UIRoot>.Instance.StartCoroutine(GET(url, (HTTPResponse response) =>
             {
                 if (callBack != null)
                 {
-                    callBack(www.IsSuccess, www.DataAsTexture2D);
+                    callBack(response.IsSuccess, response.DataAsTexture2D);
                 }
             }));
         }
@@ -122,17 +122,17 @@ public class WebRequest
             RequestState(originalRequest, response, () =>
             {
                 T data = default(T);
-                string str = response.DataAsText;
+                string body = response.DataAsText;
                 // A body wrapped in braces is parsed as JSON directly. Any other body is treated
                 // as reversed Base64: reverse it, decode it, then parse.
-                if (str.StartsWith("{") && str.EndsWith("}"))
+                if (body.StartsWith("{") && body.EndsWith("}"))
                 {
-                    data = JsonUtility.FromJson<T>(str);
+                    data = JsonUtility.FromJson<T>(body);
                 }
                 else
                 {
-                    string str2 = Utils.DecodeBase64(Reverse(str));
-                    data = JsonUtility.FromJson<T>(str2);
+                    string json = Utils.DecodeBase64(Reverse(body));
+                    data = JsonUtility.FromJson<T>(json);
                 }
                 if (OnPostData != null)
                 {
@@ -141,9 +141,9 @@ public class WebRequest
             });
         });
         // Fields are added after the request is built and before Send.
-        foreach (var post_arg in postDic)
+        foreach (var field in postDic)
         {
-            request.AddField(post_arg.Key, post_arg.Value);
+            request.AddField(field.Key, field.Value);
         }
         request.Send();
     }
@@ -184,9 +184,9 @@ public class WebRequest
     private static string Reverse(string original)
     {
         // Reverses by char. Base64 text is plain ASCII, so no surrogate pairs are split.
-        char[] chrs = original.ToCharArray();
-        Array.Reverse(chrs);
-        return new string(chrs);
+        char[] chars = original.ToCharArray();
+        Array.Reverse(chars);
+        return new string(chars);
     }
 
 }
