@@ -7,9 +7,9 @@ public class ButtonListener : MonoBehaviour {
 	public Text textSelected;
 
 	public void MyClick (GameObject obj) {
-		Text tx = obj.GetComponentInChildren<Text>();  
+		Text label = obj.GetComponentInChildren<Text>();  
 		// Uses the first child Text's label and falls back to the object's name.
-		textSelected.text = "You selected " + (tx != null ? tx.text : obj.name);
+		textSelected.text = "You selected " + (label != null ? label.text : obj.name);
 		InputField[] fields = FindObjectsOfType<InputField>();
 		foreach (InputField field in fields)
 		{
@@ -28,11 +28,11 @@ public class ButtonListener : MonoBehaviour {
 	{
 		if (Input.GetKeyDown(KeyCode.A))
 		{
-			GameObject slc = EventSystem.current.currentSelectedGameObject;
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
 
-			if (slc != null)
+			if (selected != null)
 			{
-				InputField inputField = slc.GetComponent<InputField>();
+				InputField inputField = selected.GetComponent<InputField>();
 				if (inputField != null)
 				{
 					// Feeds a key event straight to the selected InputField.

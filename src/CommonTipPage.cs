@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
+public class CommonTipPage : UIPage
 {
-    public CommonTipPage() : base(Galrinex.VrPlayer.Internal.UIType.Root3D, Galrinex.VrPlayer.Internal.UIMode.NeedBack)
+    public CommonTipPage() : base(UIType.Root3D, UIMode.NeedBack)
     {
         uiPath = "UIPrefabs/CommonTipPage";
     }
@@ -46,7 +46,7 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
         {
             if (!textDic.ContainsKey(texts[i].name))
             {
-                textDic.Add(texts[i].name.ToString(), texts[i]);
+                textDic.Add(texts[i].name, texts[i]);
             }
         }
         
@@ -55,17 +55,17 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
     public override void Refresh()
     {
         Scene scene = SceneManager.GetActiveScene();
-        Vector3 vector3 = dailog.transform.localPosition;
+        Vector3 dialogPosition = dailog.transform.localPosition;
         // In the VRPlayer scene the dialog is pushed to z = 1000; every other scene uses z = -50.
         if (scene.name.Equals("VRPlayer"))
         {
-            vector3.z = 1000;
+            dialogPosition.z = 1000;
         }
         else
         {
-            vector3.z = -50;
+            dialogPosition.z = -50;
         }
-        dailog.transform.localPosition = vector3;
+        dailog.transform.localPosition = dialogPosition;
         RefreshPageState();
     }
     
@@ -121,13 +121,13 @@ public class CommonTipPage : Galrinex.VrPlayer.Internal.UIPage
         {
             jumpTip.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
             dailog.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
-            UIRoot.Instance.SetRoot(transform, Galrinex.VrPlayer.Internal.UIType.Root2D);
+            UIRoot.Instance.SetRoot(transform, UIType.Root2D);
         }
         else
         {
             jumpTip.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 360);
             dailog.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 360);
-            UIRoot.Instance.SetRoot(transform, Galrinex.VrPlayer.Internal.UIType.Root3D);
+            UIRoot.Instance.SetRoot(transform, UIType.Root3D);
             // In 3D the page is moved last among its siblings, so it is drawn on top of other
             // pages.
             transform.SetAsLastSibling();

@@ -11,9 +11,7 @@ namespace PribeZa.UI{
         public static void Bind(){
             if(!isBind){
                 isBind = true;
-                {
-                    UIPage.delegateSyncLoadUI = Resources.Load;
-                }
+                UIPage.delegateSyncLoadUI = Resources.Load;
             }
         }
     }
