@@ -18,7 +18,7 @@ public class FileReadWriteManager : Singleton<FileReadWriteManager>
             return Application.persistentDataPath;
         }
     }
-    public void SaveConfigFile(string sName, string nDate)
+    public void SaveConfigFile(string sName, string sData)
     {
 
 
@@ -31,7 +31,7 @@ public class FileReadWriteManager : Singleton<FileReadWriteManager>
 
 
         // Config files go under the project's Resources folder, not persistentDataPath.
-        fnCreateFile(Application.dataPath + "/Resources/InterConfigFile/", sName, nDate);
+        fnCreateFile(Application.dataPath + "/Resources/InterConfigFile/", sName, sData);
 
 
     }
@@ -53,13 +53,13 @@ public class FileReadWriteManager : Singleton<FileReadWriteManager>
 
     }
 
-    public void SaveFile(string sName, string nDate)
+    public void SaveFile(string sName, string sData)
     {
         if (!sName.Contains(".txt"))
         {
             sName += ".txt";
         }
-        fnCreateFile(FilePath, sName, nDate);
+        fnCreateFile(FilePath, sName, sData);
     }
 
 
@@ -79,33 +79,33 @@ public class FileReadWriteManager : Singleton<FileReadWriteManager>
         return m_sReturn;
     }
 
-    private void fnCreateFile(string sPath, string sName, string nDate)
+    private void fnCreateFile(string sPath, string sName, string sData)
     {
         StreamWriter file;
-        FileInfo t = new FileInfo(sPath + "//" + sName);
+        FileInfo fileInfo = new FileInfo(sPath + "//" + sName);
 
         //不存在则创建文件
-        if (!t.Exists)
+        if (!fileInfo.Exists)
         {
-            file = t.CreateText();
+            file = fileInfo.CreateText();
         }
         else
         {
             // Opening a writer truncates the existing file, and writing null adds nothing. The
             // append below therefore starts from an empty file, so each save replaces the old
             // content.
-            string sXxx = null;
+            string sNoText = null;
             using (StreamWriter sW = new StreamWriter(sPath + "//" + sName))
             {
-                sW.Write(sXxx);
+                sW.Write(sNoText);
             }
-            file = t.AppendText();
+            file = fileInfo.AppendText();
         }
 
 
 
         // WriteLine adds a trailing newline, which ReadLine strips again on load.
-        file.WriteLine(nDate);
+        file.WriteLine(sData);
         file.Close();
         file.Dispose();
 
@@ -113,20 +113,19 @@ public class FileReadWriteManager : Singleton<FileReadWriteManager>
 
     private ArrayList fnLoadFile(string sPath, string sName)
     {
-        StreamReader r = null;
         // OpenText throws if the file does not exist; there is no empty-string fallback.
-        r = File.OpenText(sPath + "//" + sName);
+        StreamReader reader = File.OpenText(sPath + "//" + sName);
 
-        string _info = r.ReadLine();
+        string sLine = reader.ReadLine();
         ArrayList m_aArray = new ArrayList();
 
-        while (_info != null)
+        while (sLine != null)
         {
-            m_aArray.Add(_info);
-            _info = r.ReadLine();
+            m_aArray.Add(sLine);
+            sLine = reader.ReadLine();
         }
-        r.Close();
-        r.Dispose();
+        reader.Close();
+        reader.Dispose();
 
 
         return m_aArray;
