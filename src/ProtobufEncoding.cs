@@ -13,13 +13,12 @@ public class ProtobufEncoding
 	public static byte[] Encode(IMessage msg)
 	{
 		using (MemoryStream ms = new MemoryStream()) {
-			CodedOutputStream cs = new CodedOutputStream(ms);
+			CodedOutputStream codedOutput = new CodedOutputStream(ms);
 			// WriteMessage adds a varint length prefix, which Decode reads first; a 300-byte
 			// message gets a 2-byte prefix.
-			cs.WriteMessage(msg);
-			cs.Flush();
-			byte[] arr = ms.ToArray();
-			return arr;
+			codedOutput.WriteMessage(msg);
+			codedOutput.Flush();
+			return ms.ToArray();
 		}
 	}
 	

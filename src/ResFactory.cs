@@ -57,12 +57,12 @@ public class ResFactory {
 
     public void GetUI(string name, Transform parent, System.Action<GameObject> callBack)
     {
-        Action<UnityEngine.Object> CallBack = delegate(UnityEngine.Object Obj)
+        Action<UnityEngine.Object> onAssetLoaded = delegate(UnityEngine.Object asset)
         {
             GameObject obj = null;
-            if (Obj != null)
+            if (asset != null)
             {
-                GameObject go = (GameObject)Obj;
+                GameObject go = (GameObject)asset;
                 obj = GameObject.Instantiate(go) as GameObject;
                 // Passing false keeps the prefab's local position, rotation and scale under the
                 // parent; a null parent places the object at the root.
@@ -74,7 +74,7 @@ public class ResFactory {
             callBack(obj);
         };
         // The asset inside the bundle has the same name as the bundle.
-        ResourceManager.Instance().GetAssetBundleAsset(name, name, CallBack);
+        ResourceManager.Instance().GetAssetBundleAsset(name, name, onAssetLoaded);
     }
 
     //销毁UI实体对象
@@ -90,12 +90,12 @@ public class ResFactory {
     {
 
         // Instances made here are not tracked; the public wrappers add them to their own lists.
-        Action<UnityEngine.Object> CallBack = delegate(UnityEngine.Object Obj)
+        Action<UnityEngine.Object> onAssetLoaded = delegate(UnityEngine.Object asset)
         {
             GameObject effectobj = null;
-            if (Obj != null)
+            if (asset != null)
             {
-                effectobj = (GameObject)GameObject.Instantiate(Obj);
+                effectobj = (GameObject)GameObject.Instantiate(asset);
             }
             if (callBack != null)
             {
@@ -103,25 +103,25 @@ public class ResFactory {
             }
         };
 
-        ResourceManager.Instance().GetAssetBundleAsset(effname, effname, CallBack);
+        ResourceManager.Instance().GetAssetBundleAsset(effname, effname, onAssetLoaded);
     }
 
     //获取UI特效实体对象
     public void GetUIEffect(string effname, System.Action<GameObject> callBack)
     {
-        System.Action<GameObject> go_callback = delegate(GameObject Obj)
+        System.Action<GameObject> onEffectLoaded = delegate(GameObject effect)
         {
-            if (Obj != null)
+            if (effect != null)
             {
-                uieffectsList.Add(Obj);
+                uieffectsList.Add(effect);
             }
             if (callBack != null)
             {
-                callBack(Obj);
+                callBack(effect);
             }
         };
 
-        GetEffectObj(effname, go_callback);
+        GetEffectObj(effname, onEffectLoaded);
     }
     //销毁UI特效实体对象
     public void DestroyUIEffect(GameObject obj)
@@ -146,35 +146,35 @@ public class ResFactory {
     {
         // For example, modelid 5, type "a", typeid 2 and effectid 3 give "effect_model0005a2_3".
         string effname = string.Format("effect_model{0:0000}{1}{2}_{3}", modelid, type, typeid, effectid);
-        Action<GameObject> go_callback = delegate(GameObject Obj)
+        Action<GameObject> onEffectLoaded = delegate(GameObject effect)
         {
-            if (Obj != null)
+            if (effect != null)
             {
-                effectsList.Add(Obj);
+                effectsList.Add(effect);
             }
             if (callBack != null)
             {
-                callBack(Obj);
+                callBack(effect);
             }
         };
-        GetEffectObj(effname, go_callback);
+        GetEffectObj(effname, onEffectLoaded);
     }
 
     //获取模型特效实体对象
     public void GetEffect(string effname, Action<GameObject> callBack)
     {
-        Action<GameObject> go_callback = delegate (GameObject Obj)
+        Action<GameObject> onEffectLoaded = delegate (GameObject effect)
         {
-            if (Obj != null)
+            if (effect != null)
             {
-                effectsList.Add(Obj);
+                effectsList.Add(effect);
             }
             if (callBack != null)
             {
-                callBack(Obj);
+                callBack(effect);
             }
         };
-        GetEffectObj(effname, go_callback);
+        GetEffectObj(effname, onEffectLoaded);
     }
 
 
@@ -200,19 +200,19 @@ public class ResFactory {
     {
         // For example, modelid 12 gives "model0012".
         string modelname = string.Format("model{0:0000}", modelid);
-        Action<UnityEngine.Object> CallBack = delegate(UnityEngine.Object Obj)
+        Action<UnityEngine.Object> onAssetLoaded = delegate(UnityEngine.Object asset)
         {
             GameObject obj = null;
-            if (Obj != null)
+            if (asset != null)
             {
-                obj = (GameObject)GameObject.Instantiate(Obj);
+                obj = (GameObject)GameObject.Instantiate(asset);
                 modelList.Add(obj);
             }
             // callBack is called without a null check, and it receives null on failure.
             callBack(obj);
 
         };
-        ResourceManager.Instance().GetAssetBundleAsset(modelname, modelname, CallBack);
+        ResourceManager.Instance().GetAssetBundleAsset(modelname, modelname, onAssetLoaded);
     }
 
     //销毁模型实体对象
@@ -237,7 +237,7 @@ public class ResFactory {
             Application.LoadLevel(bundleName);
         }
         else{
-            Action<AssetBundle> CallBack = delegate(AssetBundle assetBundle)
+            Action<AssetBundle> onBundleLoaded = delegate(AssetBundle assetBundle)
             {
                 if(assetBundle==null){
                     // If the bundle fails to load, the callback is not called and no level is
@@ -259,7 +259,7 @@ public class ResFactory {
                 Application.LoadLevel(bundleName);
             };
 
-            ResourceManager.Instance().GetAssetBundle(bundleName, CallBack);
+            ResourceManager.Instance().GetAssetBundle(bundleName, onBundleLoaded);
         }
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CurvedUI;
 
 namespace CurvedUI {
     public class CUI_ViveLaserBeam : MonoBehaviour {

@@ -9,7 +9,7 @@ namespace BestHTTP.Extensions
     public sealed class WWWAuthenticateHeaderParser : KeyValuePairList
     {
         /// <summary>
-        /// This constructor parses the raw header an fills the inherited Values with the parameters.
+        /// This constructor parses the raw header and fills the inherited Values with the parameters.
         /// </summary>
         public WWWAuthenticateHeaderParser(string headerValue)
         {
