@@ -89,14 +89,13 @@ namespace Galrinex.VrPlayer.Internal
             // -20, not 340. previousYaw starts at 0, so the first frame counts the start heading
             // as a turn.
             float deltaYaw = Mathf.DeltaAngle(yaw, this.previousYaw);
-            float tempCurrentYaw = currentYaw + deltaYaw;
 
             this.previousYaw = yaw;
 
             Quaternion cylindricalRotation = Quaternion.AngleAxis(yaw, Vector3.up);
             // currentYaw runs against head turns and stays within ±MaxYaw. While MaxYaw is 0 it is
             // always 0 and the panel tracks the head exactly.
-            currentYaw = Mathf.Clamp(tempCurrentYaw, -MaxYaw, MaxYaw);
+            currentYaw = Mathf.Clamp(currentYaw + deltaYaw, -MaxYaw, MaxYaw);
 
             if (LockYaw)
             {
