@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Security.Cryptography;
-using System.Collections.Generic;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
 using BestHTTP;
@@ -134,8 +133,8 @@ public class Recommend2DItem : BaseItem
         {
             // Type names are looked up with a leading underscore, so "X" is looked up as "_X". The
             // member's value becomes the dropdown index, so values must follow the option order.
-            RecommendVideoType flag = (RecommendVideoType)Enum.Parse(typeof(RecommendVideoType), "_" + videotype);
-            return (int)flag;
+            RecommendVideoType recommendType = (RecommendVideoType)Enum.Parse(typeof(RecommendVideoType), "_" + videotype);
+            return (int)recommendType;
         }
         // Unknown types select the first option.
         return 0;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using System.Collections.Generic;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
 using BestHTTP;
