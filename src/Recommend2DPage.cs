@@ -46,28 +46,28 @@ public class Recommend2DPage : UIPage
 		// Six slots, matching the "/6" count asked of the recommend endpoint.
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject gameObject = this.transform.Find("ContentLayout/RecommendItem" + i).gameObject;
-			if (gameObject == null)
+			GameObject itemObject = this.transform.Find("ContentLayout/RecommendItem" + i).gameObject;
+			if (itemObject == null)
 			{
 				continue;
 			}
-			RecommendItem recommendItem = new RecommendItem(gameObject, false);
+			RecommendItem recommendItem = new RecommendItem(itemObject, false);
 			this.ItemList.Add(recommendItem);
 		}
 		this.btnReplay = go.transform.FindChild("buttonBar/btnReplay").GetComponent<Button>();
-		this.btnReplay.onClick.AddListener(new UnityAction(this.OnReplayClick));
+		this.btnReplay.onClick.AddListener(this.OnReplayClick);
 		this.toggleCollect = go.transform.FindChild("buttonBar/btnCollect").GetComponent<Toggle>();
 		this.toggleCollect.isOn = this.IsCollect();
-		this.toggleCollect.onValueChanged.AddListener(new UnityAction<bool>(this.OnCollectClick));
+		this.toggleCollect.onValueChanged.AddListener(this.OnCollectClick);
 		this.btnBack = go.transform.FindChild("buttonBar/btnBack").GetComponent<Button>();
-		this.btnBack.onClick.AddListener(new UnityAction(this.OnBackClick));
+		this.btnBack.onClick.AddListener(this.OnBackClick);
 		this.encryptToken = Utils.EncryptToken();
 	}
 
 	public override void Refresh()
 	{
 		// Subscribed here and removed in Hide, so a page shown again holds one handler.
-		InputManager.OnEscapeClick += new Action(this.OnBackClick);
+		InputManager.OnEscapeClick += this.OnBackClick;
 		this.timer = 10;
 		BaseVRModule.SetupVRModule().EnableGyro(true);
 		this.toggleCollect.isOn = this.IsCollect();
@@ -77,7 +77,7 @@ public class Recommend2DPage : UIPage
 
 	public override void Hide()
 	{
-		InputManager.OnEscapeClick -= new Action(this.OnBackClick);
+		InputManager.OnEscapeClick -= this.OnBackClick;
 		// Stops every coroutine on the shared UIRoot, not only this page's countdown.
 		Singleton<UIRoot>.Instance.StopAllCoroutines();
 		base.Hide();
@@ -96,11 +96,11 @@ public class Recommend2DPage : UIPage
 			}
 			else
 			{
-				this.txtTip.text = string.Format("播放完毕", new object[0]);
+				this.txtTip.text = "播放完毕";
 			}
 			yield return Yielders.GetWaitForSeconds(1f);
 		}
-		this.txtTip.text = string.Format("播放下一个", new object[0]);
+		this.txtTip.text = "播放下一个";
 		// Plays the first recommendation in 2D once the countdown reaches zero.
 		this.ItemList[0].OnClickToPlay(false);
 		yield break;
@@ -108,12 +108,10 @@ public class Recommend2DPage : UIPage
 
 	private void RequestRecommend2D()
 	{
-		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/6", new object[]
-		{
+		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/6",
 			"https://api.example/v1",
 			"/recommend/relation/",
-			AppConst.selectedVideoData.videoSetID
-		}), null, new Action<string>(this.GetRecommendData), true);
+			AppConst.selectedVideoData.videoSetID), null, this.GetRecommendData, true);
 	}
 
 	private void GetRecommendData(string data)
@@ -121,16 +119,16 @@ public class Recommend2DPage : UIPage
 		PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
 		// Fills the smaller of slot count and returned items; unused slots keep their previous
 		// content.
-		int num;
+		int count;
 		if (this.ItemList.Count >= panoramaData.data.Length)
 		{
-			num = panoramaData.data.Length;
+			count = panoramaData.data.Length;
 		}
 		else
 		{
-			num = this.ItemList.Count;
+			count = this.ItemList.Count;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			this.ItemList[i].InitItem(panoramaData.data[i], false);
 		}
@@ -165,12 +163,12 @@ public class Recommend2DPage : UIPage
 		{
 			// The overlay image goes transparent when collected and white otherwise; IsCollect
 			// sets it the same way.
-			this.imgCollect.color = new Color(0f, 0f, 0f, 0f);
+			this.imgCollect.color = Color.clear;
 			BaseDevice.GetDevice().AddCollect(AppConst.selectedVideoData.videoSetID, AppConst.selectedVideoData.name, AppConst.selectedVideoData.imgURL, AppConst.selectedVideoData.info, AppConst.selectedVideoData.id);
 		}
 		else
 		{
-			this.imgCollect.color = new Color(1f, 1f, 1f, 1f);
+			this.imgCollect.color = Color.white;
 			BaseDevice.GetDevice().DeleteCollect(AppConst.selectedVideoData.videoSetID);
 		}
 	}
@@ -181,15 +179,15 @@ public class Recommend2DPage : UIPage
 	/// </summary>
 	private bool IsCollect()
 	{
-		bool flag = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
-		if (flag)
+		bool isCollected = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
+		if (isCollected)
 		{
-			this.imgCollect.color = new Color(0f, 0f, 0f, 0f);
+			this.imgCollect.color = Color.clear;
 		}
 		else
 		{
-			this.imgCollect.color = new Color(1f, 1f, 1f, 1f);
+			this.imgCollect.color = Color.white;
 		}
-		return flag;
+		return isCollected;
 	}
 }

@@ -46,27 +46,27 @@ public class Recommend3DPage : UIPage
 		// Six slots, matching the "/6" count asked of the recommend endpoint.
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject gameObject = this.transform.Find("Recommend3DPanel/ContentLayout/RecommendItem" + i).gameObject;
-			if (gameObject == null)
+			GameObject itemObject = this.transform.Find("Recommend3DPanel/ContentLayout/RecommendItem" + i).gameObject;
+			if (itemObject == null)
 			{
 				continue;
 			}
-			RecommendItem recommendItem = new RecommendItem(gameObject, true);
+			RecommendItem recommendItem = new RecommendItem(itemObject, true);
 			this.ItemList.Add(recommendItem);
 		}
 		this.btnReplay = go.transform.FindChild("Recommend3DPanel/buttonBar/btnReplay").GetComponent<Button>();
-		this.btnReplay.onClick.AddListener(new UnityAction(this.OnReplayClick));
+		this.btnReplay.onClick.AddListener(this.OnReplayClick);
 		this.toggleCollect = go.transform.FindChild("Recommend3DPanel/buttonBar/btnCollect").GetComponent<Toggle>();
 		this.toggleCollect.isOn = this.IsCollect();
-		this.toggleCollect.onValueChanged.AddListener(new UnityAction<bool>(this.OnCollect));
+		this.toggleCollect.onValueChanged.AddListener(this.OnCollect);
 		this.btnBack = go.transform.FindChild("Recommend3DPanel/buttonBar/btnBack").GetComponent<Button>();
-		this.btnBack.onClick.AddListener(new UnityAction(this.OnBackClick));
+		this.btnBack.onClick.AddListener(this.OnBackClick);
 		this.encryptToken = Utils.EncryptToken();
 	}
 
 	public override void Refresh()
 	{
-		InputManager.OnEscapeClick += new Action(this.OnBackClick);
+		InputManager.OnEscapeClick += this.OnBackClick;
 		this.timer = 10;
 		this.toggleCollect.isOn = this.IsCollect();
 		// The 3D page switches the media player's event system off on showing, where the 2D page
@@ -79,7 +79,7 @@ public class Recommend3DPage : UIPage
 
 	public override void Hide()
 	{
-		InputManager.OnEscapeClick -= new Action(this.OnBackClick);
+		InputManager.OnEscapeClick -= this.OnBackClick;
 		// Stops every coroutine on the shared UIRoot, not only this page's countdown.
 		Singleton<UIRoot>.Instance.StopAllCoroutines();
 		base.Hide();
@@ -98,11 +98,11 @@ public class Recommend3DPage : UIPage
 			}
 			else
 			{
-				this.txtTip.text = string.Format("播放完毕", new object[0]);
+				this.txtTip.text = "播放完毕";
 			}
 			yield return Yielders.GetWaitForSeconds(1f);
 		}
-		this.txtTip.text = string.Format("播放下一个", new object[0]);
+		this.txtTip.text = "播放下一个";
 		// Plays the first recommendation in 3D once the countdown reaches zero.
 		this.ItemList[0].OnClickToPlay(true);
 		yield break;
@@ -110,12 +110,10 @@ public class Recommend3DPage : UIPage
 
 	private void RequestRecommend3D()
 	{
-		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/6", new object[]
-		{
+		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/6",
 			"https://api.example/v1",
 			"/recommend/relation/",
-			AppConst.selectedVideoData.videoSetID
-		}), null, new Action<string>(this.GetRecommendData), true);
+			AppConst.selectedVideoData.videoSetID), null, this.GetRecommendData, true);
 	}
 
 	private void GetRecommendData(string data)
@@ -123,16 +121,16 @@ public class Recommend3DPage : UIPage
 		PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
 		// Fills the smaller of slot count and returned items; unused slots keep their previous
 		// content.
-		int num;
+		int count;
 		if (this.ItemList.Count >= panoramaData.data.Length)
 		{
-			num = panoramaData.data.Length;
+			count = panoramaData.data.Length;
 		}
 		else
 		{
-			num = this.ItemList.Count;
+			count = this.ItemList.Count;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			this.ItemList[i].InitItem(panoramaData.data[i], true);
 		}
@@ -162,27 +160,27 @@ public class Recommend3DPage : UIPage
 	{
 		if (isOn)
 		{
-			this.imgCollect.color = new Color(0f, 0f, 0f, 0f);
+			this.imgCollect.color = Color.clear;
 			BaseDevice.GetDevice().AddCollect(AppConst.selectedVideoData.videoSetID, AppConst.selectedVideoData.name, AppConst.selectedVideoData.imgURL, AppConst.selectedVideoData.info, AppConst.selectedVideoData.id);
 		}
 		else
 		{
-			this.imgCollect.color = new Color(1f, 1f, 1f, 1f);
+			this.imgCollect.color = Color.white;
 			BaseDevice.GetDevice().DeleteCollect(AppConst.selectedVideoData.videoSetID);
 		}
 	}
 
 	private bool IsCollect()
 	{
-		bool flag = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
-		if (flag)
+		bool isCollected = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
+		if (isCollected)
 		{
-			this.imgCollect.color = new Color(0f, 0f, 0f, 0f);
+			this.imgCollect.color = Color.clear;
 		}
 		else
 		{
-			this.imgCollect.color = new Color(1f, 1f, 1f, 1f);
+			this.imgCollect.color = Color.white;
 		}
-		return flag;
+		return isCollected;
 	}
 }
