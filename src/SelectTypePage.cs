@@ -26,30 +26,29 @@ public class SelectTypePage : UIPage
 	{
 		this.toggleTran = go.transform.FindChild("PlayModeDailog/ToggleGrid").transform;
 		this.selectOkBtn = go.transform.FindChild("PlayModeDailog/OkBtn").GetComponent<Button>();
-		this.selectOkBtn.onClick.AddListener(new UnityAction(this.OnSelectOkClick));
+		this.selectOkBtn.onClick.AddListener(this.OnSelectOkClick);
 		this.selectCancelBtn = go.transform.FindChild("PlayModeDailog/CancelBtn").GetComponent<Button>();
-		this.selectCancelBtn.onClick.AddListener(new UnityAction(this.OnCancelClick));
+		this.selectCancelBtn.onClick.AddListener(this.OnCancelClick);
 	}
 
 	public override void Refresh()
 	{
 		// Each enum value's integer is used as the child index of its toggle in ToggleGrid.
-		foreach (object obj in Enum.GetValues(typeof(VideoType)))
+		foreach (VideoType videoType in Enum.GetValues(typeof(VideoType)))
 		{
-			VideoType videoType = (VideoType)obj;
-			int num = Convert.ToInt32(videoType);
+			int index = Convert.ToInt32(videoType);
 			// Values from 9 on have no toggle, so labelling stops there.
-			if (num == 9)
+			if (index == 9)
 			{
 				break;
 			}
-			GameObject gameObject = this.toggleTran.GetChild(num).gameObject;
+			GameObject toggleObject = this.toggleTran.GetChild(index).gameObject;
 			if (Utils.ParseVideoTypeName(videoType) == "原片2D")
 			{
-				gameObject.SetActive(false);
+				toggleObject.SetActive(false);
 			}
-			Text[] componentsInChildren = gameObject.GetComponentsInChildren<Text>(true);
-			componentsInChildren[0].text = Utils.ParseVideoTypeName(videoType);
+			Text[] labels = toggleObject.GetComponentsInChildren<Text>(true);
+			labels[0].text = Utils.ParseVideoTypeName(videoType);
 		}
 	}
 
@@ -66,20 +65,20 @@ public class SelectTypePage : UIPage
 	private void OnSelectOkClick()
 	{
 		// Stays empty when no toggle is on, and that empty string is still passed to the callback.
-		string text = string.Empty;
+		string nativeType = string.Empty;
 		for (int i = 0; i < this.toggleTran.childCount; i++)
 		{
-			GameObject gameObject = this.toggleTran.GetChild(i).gameObject;
-			Toggle component = gameObject.GetComponent<Toggle>();
-			if (component.isOn)
+			GameObject toggleObject = this.toggleTran.GetChild(i).gameObject;
+			Toggle toggle = toggleObject.GetComponent<Toggle>();
+			if (toggle.isOn)
 			{
 				// Reads the toggle's "OkText" label and maps it back to a native type name.
-				Text component2 = gameObject.transform.FindChild("OkText").GetComponent<Text>();
-				text = Utils.ParseNativeVideoType(component2.text);
+				Text okText = toggleObject.transform.FindChild("OkText").GetComponent<Text>();
+				nativeType = Utils.ParseNativeVideoType(okText.text);
 				break;
 			}
 		}
 		UIManager.ClosePage<SelectTypePage>();
-		CommonTipManager.SelectCallBack(text);
+		CommonTipManager.SelectCallBack(nativeType);
 	}
 }
