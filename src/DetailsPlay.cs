@@ -78,10 +78,10 @@ public class DetailsPlay
     /// Runs when the request completes; the response's data object is kept for URL lookup and
     /// statistics before any field of HotItemData is read.
     /// </summary>
-    private void GetVideoData(string data1)
+    private void GetVideoData(string json)
     {
 
-        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(json).data;
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = HotItemData.media.videos[0].id;
         data.vSetId = HotItemData.media_id;
@@ -114,18 +114,18 @@ public class DetailsPlay
             videoId);
         Singleton<NetworkManager>.Instance.Request(url, param, GetDetailsVideoData, true);
     }
-    private void GetDetailsVideoData(string data1)
+    private void GetDetailsVideoData(string json)
     {
-        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(json).data;
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = DetailsItemData.videos[0].id;
         data.vSetId = DetailsItemData.id;
         data.title = DetailsItemData.name;
         data.videoImg = CacheImage;
-        string[] p_url = DetailsItemData.post_url;
+        string[] posterUrls = DetailsItemData.post_url;
         // A single poster URL is used as is; with two or more, the second one is taken. An empty
         // array throws.
-        data.imgURL = p_url.Length < 2 ? p_url[0].ToString() : p_url[1].ToString();
+        data.imgURL = posterUrls.Length < 2 ? posterUrls[0].ToString() : posterUrls[1].ToString();
         data.info = DetailsItemData.desc;
         data.director = DetailsItemData.director;
         data.actors = DetailsItemData.actors;
@@ -153,9 +153,9 @@ public class DetailsPlay
     /// A local record carries only a description, so the same text fills info, director and actors;
     /// tags stay unset.
     /// </summary>
-    private void GetLocalVideoData(string data1)
+    private void GetLocalVideoData(string json)
     {
-        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<Galrinex.VrPlayer.Model.VideoModelData>(json).data;
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = localItemData.videoId;
         data.vSetId = localItemData.id;
@@ -221,18 +221,18 @@ public class DetailsPlay
     {
         // A download lookup that returns empty or the value "ios123" falls back to the remote URL,
         // so the result is empty only when the remote URL is empty.
-        string defin = GetVideoUrl(definition);
+        string remoteUrl = GetVideoUrl(definition);
         string filename = videoJsonData.name.ToString();
-        string path = BaseDevice.GetDevice().IsDownload(defin);
+        string path = BaseDevice.GetDevice().IsDownload(remoteUrl);
         if (string.IsNullOrEmpty(path))
         {
-            path = defin;
+            path = remoteUrl;
         }
         else
         {
             if (path.Equals("ios123"))
             {
-                path = defin;
+                path = remoteUrl;
             }
         }
         return path;
@@ -268,17 +268,16 @@ public class DetailsPlay
     private void InitToggle()
     {
         // Preference order is HD, then UHD, then SD. SD is chosen even when its own URL is empty.
-        string path1 = GetLocalUrl(Definition.SD);
-        string path2 = GetLocalUrl(Definition.HD);
-        string path3 = GetLocalUrl(Definition.UHD);
-        bool flag1 = !string.IsNullOrEmpty(path1);
-        bool flag2 = !string.IsNullOrEmpty(path2);
-        bool flag3 = !string.IsNullOrEmpty(path3);
-        if (flag2)
+        string sdUrl = GetLocalUrl(Definition.SD);
+        string hdUrl = GetLocalUrl(Definition.HD);
+        string uhdUrl = GetLocalUrl(Definition.UHD);
+        bool hasHD = !string.IsNullOrEmpty(hdUrl);
+        bool hasUHD = !string.IsNullOrEmpty(uhdUrl);
+        if (hasHD)
         {
             SelectedDefinition = Definition.HD;
         }
-        else if (flag3)
+        else if (hasUHD)
         {
             SelectedDefinition = Definition.UHD;
         }
