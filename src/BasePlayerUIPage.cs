@@ -53,10 +53,9 @@ public class BasePlayerUIPage : UIPage
             eventTrigger.triggers = new List<EventTrigger.Entry>();
         }
 
-        UnityAction<BaseEventData> unityAction = new UnityAction<BaseEventData>(action);
-        EventTrigger.Entry eventType = new EventTrigger.Entry { eventID = eventID };
-        eventType.callback.AddListener(unityAction);
-        eventTrigger.triggers.Add(eventType);
+        EventTrigger.Entry entry = new EventTrigger.Entry { eventID = eventID };
+        entry.callback.AddListener(action);
+        eventTrigger.triggers.Add(entry);
     }
 
     Timer myTimer;
@@ -64,7 +63,7 @@ public class BasePlayerUIPage : UIPage
     /// Only one timer is tracked; starting a new one cancels the previous, so its callback never
     /// fires.
     /// </summary>
-    public void StartTiemr(float duration, Action onComplete)
+    public void StartTimer(float duration, Action onComplete)
     {
         if (myTimer != null)
         {
