@@ -264,9 +264,9 @@ public class Player2DPage:BasePlayerUIPage
     }
     void InsertItemToDefiDropDown(Definition definition, string definitionName)
     {
-        Dropdown.OptionData temp = new Dropdown.OptionData();
-        temp.text = definitionName;
-        dropdownDefinition.options.Add(temp);
+        Dropdown.OptionData option = new Dropdown.OptionData();
+        option.text = definitionName;
+        dropdownDefinition.options.Add(option);
         definitionList.Add(definition);
     }
     void OnDefinitionChanged(int defiIndex)
@@ -369,9 +369,9 @@ public class Player2DPage:BasePlayerUIPage
 
     void InsertItemToVideoDropDown(VideoType type, string typeName)
     {
-        Dropdown.OptionData temp = new Dropdown.OptionData();
-        temp.text = typeName;
-        dropdownVideoType.options.Add(temp);
+        Dropdown.OptionData option = new Dropdown.OptionData();
+        option.text = typeName;
+        dropdownVideoType.options.Add(option);
         videoTypeList.Add(type);
     }
     void SetVideoNameByType(VideoType type)
@@ -451,14 +451,14 @@ public class Player2DPage:BasePlayerUIPage
             }
             else
             {
-                float nVal = MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs();
+                float currentTimeMs = MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs();
 
-                txtCurrentTime.text = Utils.ConvertTimeIntToStr(nVal);
+                txtCurrentTime.text = Utils.ConvertTimeIntToStr(currentTimeMs);
                 videoDuration = MediaPlayerManager.MediaPlayer.Info.GetDurationMs();
                 txtTotalTime.text = Utils.ConvertTimeIntToStr(videoDuration);
                 if (videoDuration != 0)
                 {
-                    videoPlayingCourse = nVal / videoDuration;
+                    videoPlayingCourse = currentTimeMs / videoDuration;
                 }
                 else
                 {
