@@ -164,12 +164,12 @@ public class InteractivePlayerManager : MonoBehaviour
     {
         // This turns the head components on, but the gesture flag is switched off further down, so
         // nods and shakes are ignored until a judge point.
-        HeadGuestureEnabled(true);
+        HeadGestureEnabled(true);
         //面板
         blackBackGround.transform.Find("Canvas").gameObject.SetActive(true);
         // Panels are looked up by hierarchy path. A renamed child makes Find return null, and the
         // call that follows throws.
-        PersonChoosePanel = (blackBackGround.transform.Find("Canvas/ChoosePanel")).gameObject;
+        PersonChoosePanel = blackBackGround.transform.Find("Canvas/ChoosePanel").gameObject;
         //选择不同的人物会跳到不同的片段
         PersonChoosePanel.SetActive(false);
         PersonChoosePanel.transform.Find("P1").GetComponent<Button>().onClick.AddListener(ChoosePersonOne);
@@ -177,32 +177,32 @@ public class InteractivePlayerManager : MonoBehaviour
         PersonChoosePanel.transform.Find("P3").GetComponent<Button>().onClick.AddListener(ChoosePersonThree);
         //第一个角色的第一段问题
 
-        QuestionOne = (blackBackGround.transform.Find("Canvas/QuestionOne")).gameObject;
+        QuestionOne = blackBackGround.transform.Find("Canvas/QuestionOne").gameObject;
         QuestionOne.SetActive(false);
         QuestionOne.transform.Find("btnA").GetComponent<Button>().onClick.AddListener(OnP1Q1R1);
         QuestionOne.transform.Find("btnB").GetComponent<Button>().onClick.AddListener(OnP1Q1R2);
         //第二个角色的第一段问题
-        QuestionTwo = (blackBackGround.transform.Find("Canvas/QuestionTwo")).gameObject;
+        QuestionTwo = blackBackGround.transform.Find("Canvas/QuestionTwo").gameObject;
         QuestionTwo.SetActive(false);
         QuestionTwo.transform.Find("btnA").GetComponent<Button>().onClick.AddListener(OnP2Q1R1);
         QuestionTwo.transform.Find("btnB").GetComponent<Button>().onClick.AddListener(OnP2Q1R2);
         //第三个角色的第一段问题
-        QuestionThree = (blackBackGround.transform.Find("Canvas/QuestionThree")).gameObject;
+        QuestionThree = blackBackGround.transform.Find("Canvas/QuestionThree").gameObject;
         QuestionThree.SetActive(false);
         QuestionThree.transform.Find("btnA").GetComponent<Button>().onClick.AddListener(OnP3Q1R1);
         QuestionThree.transform.Find("btnB").GetComponent<Button>().onClick.AddListener(OnP3Q1R2);
         //配合点头摇头的结果选择
-        JudgePanel = (blackBackGround.transform.Find("Canvas/JudgePanel")).gameObject;
+        JudgePanel = blackBackGround.transform.Find("Canvas/JudgePanel").gameObject;
         JudgePanel.SetActive(false);
 
         //结果面板
-        ResultPanel = (blackBackGround.transform.Find("Canvas/ResultPanel")).gameObject;
+        ResultPanel = blackBackGround.transform.Find("Canvas/ResultPanel").gameObject;
         btnResultNextQuestion = ResultPanel.transform.Find("btnNextQuestion").GetComponent<Button>();
         btnResultReselectAnswer = ResultPanel.transform.Find("btnReselectAnswer").GetComponent<Button>();
         btnResultReselectPerson = ResultPanel.transform.Find("btnReselectPerson").GetComponent<Button>();
         ResultPanel.SetActive(false);
         //最终结果面板
-        FinalPanel = (blackBackGround.transform.Find("Canvas/FinalPanel")).gameObject;
+        FinalPanel = blackBackGround.transform.Find("Canvas/FinalPanel").gameObject;
         btnFinalViewResult = FinalPanel.transform.Find("btnViewResult").GetComponent<Button>();
         btnFinalReselectAnswer = FinalPanel.transform.Find("btnReselectAnswer").GetComponent<Button>();
         btnFinalReselectPerson = FinalPanel.transform.Find("btnReselectPerson").GetComponent<Button>();
@@ -218,14 +218,14 @@ public class InteractivePlayerManager : MonoBehaviour
         InputManager.OnEscapeClick += OnBackClick;
     }
 
-    private void HeadGuestureEnabled(bool flag)
+    private void HeadGestureEnabled(bool enable)
     {
         // GameObject.Find only returns active objects, so a missing or inactive Head makes
         // GetComponent throw.
         GameObject headManager = GameObject.Find("Cardboard/CardboardMain/Head");
-        headManager.GetComponent<HeadGestureManager>().enabled = flag;
-        headManager.GetComponent<HeadGestureDetect>().enabled = flag;
-        headManager.GetComponent<AudioSource>().enabled = flag;
+        headManager.GetComponent<HeadGestureManager>().enabled = enable;
+        headManager.GetComponent<HeadGestureDetect>().enabled = enable;
+        headManager.GetComponent<AudioSource>().enabled = enable;
     }
 
     /// <summary>
@@ -932,7 +932,7 @@ public class InteractivePlayerManager : MonoBehaviour
         // throws before the scene is left.
         GameObject.Find("Cardboard/CardboardMain/Head/TypeWriter").SetActive(false);
         // Head components are turned off even when there is no player.
-        HeadGuestureEnabled(false);
+        HeadGestureEnabled(false);
         if (player == null)
         {
             return;
