@@ -68,20 +68,20 @@ public class StatisticsModel {
 	/// <summary>
 	/// video_level stays null for any Definition other than HD, SD or UHD.
 	/// </summary>
-	public StatisticsModel(HomeToDetailsData hData, VideoData vData, Definition defData){
+	public StatisticsModel(HomeToDetailsData detailData, VideoData videoData, Definition definition){
 		
 		loading_number = 0;
 		
 		// 视频id
-		video_id = hData.videoId;
+		video_id = detailData.videoId;
 		// 视频集id
-		videoset_id = hData.vSetId;
+		videoset_id = detailData.vSetId;
 		// 进入点
 		enter_type = "unity";
 		// 视频片源id
-		video_type = vData.type.ToString();
+		video_type = videoData.type.ToString();
 		// 视频画质
-		switch (defData) {
+		switch (definition) {
 		case Definition.HD:
 			video_level = "hd";
 			break;
