@@ -100,7 +100,9 @@ public class BasePlayerUIPage : UIPage
         // The time is given in seconds and stored in milliseconds, so 12.5 becomes 12500.
         BaseDevice.GetDevice().SetTempPlayTime(setID, time * 1000);
     }
-    /// <summary> /// To display the recommended content /// </summary> 
+    /// <summary>
+    /// To display the recommended content
+    /// </summary>
     public virtual void ShowRecommendContent(){}
 
     public bool CheckIsLiveURL(string url)
