@@ -53,10 +53,9 @@ public class BasePlayerUIPage : UIPage
             eventTrigger.triggers = new List<EventTrigger.Entry>();
         }
 
-        UnityAction<BaseEventData> unityAction = new UnityAction<BaseEventData>(action);
-        EventTrigger.Entry eventType = new EventTrigger.Entry { eventID = eventID };
-        eventType.callback.AddListener(unityAction);
-        eventTrigger.triggers.Add(eventType);
+        EventTrigger.Entry entry = new EventTrigger.Entry { eventID = eventID };
+        entry.callback.AddListener(action);
+        eventTrigger.triggers.Add(entry);
     }
 
     Timer myTimer;
@@ -64,7 +63,7 @@ public class BasePlayerUIPage : UIPage
     /// Only one timer is tracked; starting a new one cancels the previous, so its callback never
     /// fires.
     /// </summary>
-    public void StartTiemr(float duration, Action onComplete)
+    public void StartTimer(float duration, Action onComplete)
     {
         if (myTimer != null)
         {
@@ -101,7 +100,9 @@ public class BasePlayerUIPage : UIPage
         // The time is given in seconds and stored in milliseconds, so 12.5 becomes 12500.
         BaseDevice.GetDevice().SetTempPlayTime(setID, time * 1000);
     }
-    /// <summary> /// To display the recommended content /// </summary> 
+    /// <summary>
+    /// To display the recommended content
+    /// </summary>
     public virtual void ShowRecommendContent(){}
 
     public bool CheckIsLiveURL(string url)
