@@ -4,7 +4,6 @@ using CurvedUI;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Model;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -42,7 +41,7 @@ public class SpecialPage : UIPage
 	/// </summary>
 	private int pageSize = 8;
 
-	private int maxPageCount = 2147483647;
+	private int maxPageCount = int.MaxValue;
 
 	private List<ChannelListItem> channelItemList = new List<ChannelListItem>();
 
@@ -82,39 +81,39 @@ public class SpecialPage : UIPage
 	{
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject gameObject = this.transform.Find("PanoramaPage/GridGroup/ChannelItem" + i).gameObject;
-			if (null == gameObject)
+			GameObject itemObj = this.transform.Find("PanoramaPage/GridGroup/ChannelItem" + i).gameObject;
+			if (null == itemObj)
 			{
 				continue;
 			}
-			ChannelListItem channelListItem = new ChannelListItem(gameObject);
+			ChannelListItem channelListItem = new ChannelListItem(itemObj);
 			this.channelItemList.Add(channelListItem);
 		}
 		this.transform.Find("PanoramaPage/ToggleGroup").gameObject.SetActive(false);
 		this.transform.Find("PanoramaPage/Title").gameObject.SetActive(true);
 		for (int j = 0; j < 10; j++)
 		{
-			Toggle component = this.transform.Find("PanoramaPage/PageGroup1/TogglePageBtn" + j).gameObject.GetComponent<Toggle>();
-			component.onValueChanged.AddListener(new UnityAction<bool>(this.OnClickPageToggle));
-			this.togglePageBtnList.Add(component);
-			this.pageTxtList.Add(component.transform.FindChild("Text").GetComponent<Text>());
+			Toggle togglePageBtn = this.transform.Find("PanoramaPage/PageGroup1/TogglePageBtn" + j).gameObject.GetComponent<Toggle>();
+			togglePageBtn.onValueChanged.AddListener(this.OnClickPageToggle);
+			this.togglePageBtnList.Add(togglePageBtn);
+			this.pageTxtList.Add(togglePageBtn.transform.FindChild("Text").GetComponent<Text>());
 		}
 		this.pageGroup = this.transform.Find("PanoramaPage/PageGroup1").gameObject;
 		this.btnPrePage = this.transform.Find("PanoramaPage/PageGroup1/BtnLeft/Btn").GetComponent<Button>();
-		this.btnPrePage.onClick.AddListener(new UnityAction(this.OnClickPrePage));
+		this.btnPrePage.onClick.AddListener(this.OnClickPrePage);
 		this.btnNextPage = this.transform.Find("PanoramaPage/PageGroup1/BtnRight/Btn").GetComponent<Button>();
-		this.btnNextPage.onClick.AddListener(new UnityAction(this.OnClickNextPage));
+		this.btnNextPage.onClick.AddListener(this.OnClickNextPage);
 		this.pageListNumber = 1;
 		this.txtPagName = this.transform.Find("PanoramaPage/Title/Text").GetComponent<Text>();
 		this.txtPagName.text = SpecialPage.titleName;
 		this.transform.Find("PanoramaPage/BtnBack").gameObject.SetActive(true);
-		this.transform.Find("PanoramaPage/BtnBack").GetComponent<Button>().onClick.AddListener(new UnityAction(this.OnClickBack));
+		this.transform.Find("PanoramaPage/BtnBack").GetComponent<Button>().onClick.AddListener(this.OnClickBack);
 		this.transform.Find("PanoramaPage/GridGroup").gameObject.SetActive(true);
 		this.transform.Find("PanoramaPage/PanHotGroup").gameObject.SetActive(false);
-		CurvedUISettings component2 = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUISettings>();
-		if (component2 != null)
+		CurvedUISettings curvedUISettings = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUISettings>();
+		if (curvedUISettings != null)
 		{
-			component2.AddEffectToChildren();
+			curvedUISettings.AddEffectToChildren();
 		}
 	}
 
@@ -123,7 +122,7 @@ public class SpecialPage : UIPage
 		this.txtPagName.text = SpecialPage.titleName;
 		this.PageNumber = 1;
 		this.pageListNumber = 1;
-		InputManager.OnEscapeClick += new Action(this.OnClickBack);
+		InputManager.OnEscapeClick += this.OnClickBack;
 		BrandModel brandModel = (BrandModel)this.data;
 		this.maxPageCount = brandModel.medias.Length;
 		this.caId = brandModel.id;
@@ -134,7 +133,7 @@ public class SpecialPage : UIPage
 
 	public override void Hide()
 	{
-		InputManager.OnEscapeClick -= new Action(this.OnClickBack);
+		InputManager.OnEscapeClick -= this.OnClickBack;
 		base.Hide();
 	}
 
@@ -145,35 +144,28 @@ public class SpecialPage : UIPage
 		this.pageNumber = AppConst.SpePageNumber;
 		this.pageListNumber = AppConst.SpePageListNumber;
 		this.ClearItems();
-		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/{3}/{4}", new object[]
-		{
-			"https://api.example/v1",
-			"/channel/videosets/",
-			channelId,
-			this.pageNumber,
-			this.pageSize
-		}), null, new Action<string>(this.GetChannelData), true);
+		Singleton<NetworkManager>.Instance.Request(string.Format("{0}{1}{2}/{3}/{4}", "https://api.example/v1", "/channel/videosets/", channelId, this.pageNumber, this.pageSize), null, this.GetChannelData, true);
 	}
 
 	private void GetChannelData(string data)
 	{
 		// Toggle index within the current group of 10; e.g. page 13 in group 2 gives 13 - 10 - 1 =
 		// 2.
-		int num = AppConst.SpePageNumber - 10 * (AppConst.SpePageListNumber - 1) - 1;
+		int index = AppConst.SpePageNumber - 10 * (AppConst.SpePageListNumber - 1) - 1;
 		this.pageNumber = AppConst.SpePageNumber;
 		this.pageListNumber = AppConst.SpePageListNumber;
-		this.togglePageBtnList[num].isOn = true;
+		this.togglePageBtnList[index].isOn = true;
 		PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
-		DetailModel[] data2 = panoramaData.data;
+		DetailModel[] list = panoramaData.data;
 		// Total pages from the item count; e.g. 19 items give ceil(19/8) = 3 pages.
-		this.page = (int)Math.Ceiling(int.Parse(panoramaData.total.ToString()) / 8.0);
+		this.page = (int)Math.Ceiling(panoramaData.total / 8.0);
 		// Groups of 10 page buttons; e.g. 23 pages give 3 groups.
-		this.pageListSize = (int)Math.Ceiling((double)this.page / 10.0);
+		this.pageListSize = (int)Math.Ceiling(this.page / 10.0);
 		this.PageManage();
 		// Assumes the response holds no more than the 8 item slots.
-		for (int i = 0; i < data2.Length; i++)
+		for (int i = 0; i < list.Length; i++)
 		{
-			this.channelItemList[i].InitItem(data2[i]);
+			this.channelItemList[i].InitItem(list[i]);
 		}
 	}
 
@@ -221,14 +213,8 @@ public class SpecialPage : UIPage
 		{
 			this.pageListNumber--;
 		}
-		LogUtil.Log(new object[]
-		{
-			"+++++page" + this.page
-		});
-		LogUtil.Log(new object[]
-		{
-			"+++++pageListNumber" + this.pageListNumber
-		});
+		LogUtil.Log("+++++page" + this.page);
+		LogUtil.Log("+++++pageListNumber" + this.pageListNumber);
 		this.PageManage();
 		this.togglePageBtnList[0].isOn = !this.togglePageBtnList[0].isOn;
 	}
@@ -238,10 +224,7 @@ public class SpecialPage : UIPage
 		// Disables the button component; the colour and raycast changes below also block the
 		// clicks.
 		this.btnPrePage.enabled = (this.pageListNumber > 1);
-		LogUtil.Log(new object[]
-		{
-			"+++++++pageListNumber" + this.pageListNumber
-		});
+		LogUtil.Log("+++++++pageListNumber" + this.pageListNumber);
 		for (int i = 0; i < 10; i++)
 		{
 			// Shows button i only if its page number, i + 10*(group-1) + 1, is within the page
@@ -284,14 +267,8 @@ public class SpecialPage : UIPage
 	{
 		// No upper bound here; PageManage greys out the button on the last group.
 		this.pageListNumber++;
-		LogUtil.Log(new object[]
-		{
-			"+++++page" + this.page
-		});
-		LogUtil.Log(new object[]
-		{
-			"+++++pageListNumber" + this.pageListNumber
-		});
+		LogUtil.Log("+++++page" + this.page);
+		LogUtil.Log("+++++pageListNumber" + this.pageListNumber);
 		this.PageManage();
 		// Flipping the first toggle fires its change event for the new group.
 		this.togglePageBtnList[0].isOn = !this.togglePageBtnList[0].isOn;
