@@ -159,10 +159,10 @@ public class PanoramaPage : UIPage
         pageGroup.SetActive(false);
         toggleGroupChild.gameObject.SetActive(false);
 
-        var temp =
+        var curvedUISettings =
        GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUI.CurvedUISettings>();
-        if (temp != null)
-            temp.AddEffectToChildren();
+        if (curvedUISettings != null)
+            curvedUISettings.AddEffectToChildren();
     }
 
     public override void Refresh()
@@ -239,7 +239,7 @@ public class PanoramaPage : UIPage
         DetailModel[] list = result.data;
         // Page count assumes eight items per page, matching pageSize; for example, total 83 gives
         // ceil(83 / 8.0) = 11 pages.
-        page = (int)System.Math.Ceiling(int.Parse(result.total.ToString()) / 8.0);
+        page = (int)System.Math.Ceiling(result.total / 8.0);
         // Page buttons come in blocks of ten; for example, 11 pages give ceil(11 / 10.0) = 2
         // blocks, so pageListSize is 2.
         pageListSize = (int)System.Math.Ceiling(page / 10.0);
@@ -497,7 +497,6 @@ public class PanoramaPage : UIPage
                 {
                     AppConst.panoChildID = null;
                 }
-                int n = i;
                 pageNumber = 1;
                 pageListNumber = 1;
                 // On the first load after Refresh, the remembered page in AppConst is kept so that
@@ -509,16 +508,16 @@ public class PanoramaPage : UIPage
                 }
                 // The last toggle always maps to the last channel in the data, matching the layout
                 // done in Get3DTitleData.
-                if (n == toggleChannel.Count-1)
+                if (i == toggleChannel.Count-1)
                 {
-                    LogUtil.Log(n);
+                    LogUtil.Log(i);
                     caId = channelListData.data[channelListData.data.Length-1].id.ToString();
                     AppConst.panoID =caId;
                     RequestChildTitlelList(caId);
                 }
                 else
                 {
-                        caId = channelListData.data[n].id.ToString();
+                        caId = channelListData.data[i].id.ToString();
                     LogUtil.Log(caId);
                     AppConst.panoID = caId;
                     RequestChildTitlelList(caId);
@@ -542,7 +541,6 @@ public class PanoramaPage : UIPage
         {
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
-                int m = i;
                 // The button at child i stands for page i + (block - 1) * 10, so child 3 in block
                 // 2 is page 13. Clicking the page that is already shown returns without a new
                 // request.
@@ -569,7 +567,6 @@ public class PanoramaPage : UIPage
         {
             if (toggleGroupChild.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
-                int n = i;
                 pageNumber = 1;
                 pageListNumber = 1;
                 if (!isFirstPlay)
@@ -590,9 +587,9 @@ public class PanoramaPage : UIPage
                         togglePageBtnList[m].isOn = true;
                     }
                 }
-                if (n == toggleChildList.Count-1)
+                if (i == toggleChildList.Count-1)
                 {
-                    LogUtil.Log(n);
+                    LogUtil.Log(i);
                     // The last child toggle maps to the last sub-channel, matching the layout done
                     // in GetChildTitleData.
                     caId = childListData.data[childListData.data.Length-1].id.ToString();
@@ -602,8 +599,8 @@ public class PanoramaPage : UIPage
                 }
                 else
                 {
-                    LogUtil.Log("++++++to"+n);
-                    caId = childListData.data[n].id.ToString();
+                    LogUtil.Log("++++++to"+i);
+                    caId = childListData.data[i].id.ToString();
                     LogUtil.Log(caId);
                     AppConst.panoChildID = caId;
                     RequestChannelList(caId);

@@ -89,15 +89,15 @@ public class ThreeDPage : UIPage
             {
                 continue;
             }
-            ChannelListItem temp = new ChannelListItem(channel);
-            channelItemList.Add(temp);
+            ChannelListItem item = new ChannelListItem(channel);
+            channelItemList.Add(item);
         }
 
         for (int i = 0; i < 11; i++)
         {
-            Toggle temp = transform.Find("PanoramaPage/Toggle3DGroup/Toggle" + i).gameObject.GetComponent<Toggle>();
-            temp.onValueChanged.AddListener(OnClickToggle);
-            toggleChannel.Add(temp);
+            Toggle toggle = transform.Find("PanoramaPage/Toggle3DGroup/Toggle" + i).gameObject.GetComponent<Toggle>();
+            toggle.onValueChanged.AddListener(OnClickToggle);
+            toggleChannel.Add(toggle);
         }
 
         for (int i = 0; i < 7; i++)
@@ -109,8 +109,8 @@ public class ThreeDPage : UIPage
                 continue;
             }
 
-            HotItem temp = new HotItem(hotitem.gameObject);
-            hotItemList.Add(temp);
+            HotItem item = new HotItem(hotitem.gameObject);
+            hotItemList.Add(item);
         }
 
         for (int i = 0; i < 8; i++)
@@ -128,10 +128,10 @@ public class ThreeDPage : UIPage
         toggleGroup = transform.Find("PanoramaPage/Toggle3DGroup").GetComponent<ToggleGroup>();
         for (int i = 0; i < 10; i++)
         {
-            Toggle temp = transform.Find("PanoramaPage/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();
-            temp.onValueChanged.AddListener(OnClickPageToggle);
-            togglePageBtnList.Add(temp);
-            pageTxtList.Add(temp.transform.FindChild("Text").GetComponent<Text>());
+            Toggle togglePageBtn = transform.Find("PanoramaPage/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();
+            togglePageBtn.onValueChanged.AddListener(OnClickPageToggle);
+            togglePageBtnList.Add(togglePageBtn);
+            pageTxtList.Add(togglePageBtn.transform.FindChild("Text").GetComponent<Text>());
         }
         pageGroup = transform.Find("PanoramaPage/PageGroup1").gameObject;
         btnPrePage = transform.Find("PanoramaPage/PageGroup1/BtnLeft/Btn").GetComponent<Button>();
@@ -228,7 +228,7 @@ public class ThreeDPage : UIPage
         RecommandData recommandData = JsonUtility.FromJson<RecommandData>(data);
 
         HotModel videoSet = recommandData.data;
-        Resource[] temp = videoSet.resources;
+        Resource[] resources = videoSet.resources;
 
         HotSwitch(true);
 
@@ -236,9 +236,9 @@ public class ThreeDPage : UIPage
 
         // Only the smaller of the resource count and the slot count is used, so extra resources or
         // spare slots are ignored.
-        if (hotItemList.Count >= temp.Length)
+        if (hotItemList.Count >= resources.Length)
         {
-            count = temp.Length;
+            count = resources.Length;
         }
         else
         {
@@ -246,7 +246,7 @@ public class ThreeDPage : UIPage
         }
         for (int i = 0; i < count; i++)
         {
-            hotItemList[i].InitItem(temp[i]);
+            hotItemList[i].InitItem(resources[i]);
         }
     }
 
@@ -255,17 +255,17 @@ public class ThreeDPage : UIPage
         isFirst = false;
         HotSwitch(false);
         PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData>(data);
-        DetailModel[] tempmodel = panoramaData.data;
+        DetailModel[] list = panoramaData.data;
         // Page count is the total rounded up to whole pages of 8; for example, a total of 83 gives
         // 11 pages, and pageListSize becomes 2 groups of ten page buttons.
-        page = (int)Math.Ceiling((int.Parse(panoramaData.total.ToString()) / 8d));
+        page = (int)Math.Ceiling(panoramaData.total / 8d);
         pageListSize = (int)Math.Ceiling((page / 10d));
         PageManage();
         // Each response is expected to hold at most pageSize (8) items, which matches the 8
         // channel slots.
-        for (int i = 0; i < tempmodel.Length; i++)
+        for (int i = 0; i < list.Length; i++)
         {
-            channelItemList[i].InitItem(tempmodel[i]);
+            channelItemList[i].InitItem(list[i]);
         }
     }
 
@@ -286,20 +286,20 @@ public class ThreeDPage : UIPage
 
             if (i < channelListData.data.Length)
             {
-                string temp = channelListData.data[i].id.ToString();
+                string id = channelListData.data[i].id.ToString();
                 string name = channelListData.data[i].name.ToString();
                 toggleChannel[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
 
                 // This is the index of the stored page within its group of ten. For example, page
                 // 13 in group 2 gives 13 - 10 - 1 = 2, the third button. It must land in 0..9 or
                 // the list index fails.
-                int count = AppConst.threePageNumber - 10 * (AppConst.threePageListNumber - 1) - 1;
+                int index = AppConst.threePageNumber - 10 * (AppConst.threePageListNumber - 1) - 1;
                 pageNumber = AppConst.threePageNumber;
                 pageListNumber = AppConst.threePageListNumber;
-                togglePageBtnList[count].isOn = true;
+                togglePageBtnList[index].isOn = true;
                 // Button 0 may already be on from an earlier channel selection, so it is turned
                 // off when the restored page is a different one.
-                if (count != 0)
+                if (index != 0)
                 {
                     togglePageBtnList[0].isOn = false;
                 }
@@ -416,7 +416,6 @@ public class ThreeDPage : UIPage
             {
                 // Child i maps to page i of the current group; for example, group 2 with i = 3
                 // gives page 13.
-                int index = i;
                 // Reselecting the page already shown does not send the request again.
                 if (i + (pageListNumber - 1) * 10 == pageNumber)
                 {
