@@ -38,7 +38,7 @@ public class SubjectListPage : UIPage
     private int page;
     private int pageNumber;
     private int pageSize = 8;
-    private int maxPageCount = 2147483647;
+    private int maxPageCount = int.MaxValue;
 
 
     private List<ChannelListItem> channelItemList = new List<ChannelListItem>();
@@ -109,8 +109,8 @@ public class SubjectListPage : UIPage
         // Subscribed on every Refresh and removed in Hide, so the two calls must stay paired or
         // back would run more than once.
         InputManager.OnEscapeClick += OnClickBack;
-        var t = (SubjectModel)data;
-        caId = t.id;
+        var subjectModel = (SubjectModel)data;
+        caId = subjectModel.id;
 
         // Flipping the first toggle fires onValueChanged, so the page handler runs even when the
         // toggle was already on.
@@ -149,23 +149,23 @@ public class SubjectListPage : UIPage
         // gives 0 pages, and every page toggle is then hidden.
         page = (int)System.Math.Ceiling(channelList.data.videosets.Length / (double)pageSize);
         // Groups of ten page buttons, rounded up: 3 pages gives 1 group, 23 pages gives 3.
-        pageListSize = (int)System.Math.Ceiling(page / (double)10);
+        pageListSize = (int)System.Math.Ceiling(page / 10.0);
         PageManage();
-        var t = pageSize;
+        var count = pageSize;
         // On the last page only the remainder is filled: 17 videosets on page 3 gives 17 - 16 = 1
         // item, and the other slots keep the blank state ClearItems left.
         if (channelList.data.videosets.Length - (pageNumber - 1) * pageSize > pageSize)
         {
-            t = pageSize;
+            count = pageSize;
         }
         else
         {
-            t = channelList.data.videosets.Length - (pageNumber - 1) * pageSize;
+            count = channelList.data.videosets.Length - (pageNumber - 1) * pageSize;
         }
 
         if (channelList.data.videosets.Length > 0)
         {
-            for (var i = 0; i < t; i++)
+            for (var i = 0; i < count; i++)
             {
                 // The whole set arrives in one response, so paging is done here by offset: page 3
                 // starts at index 16.
@@ -196,8 +196,6 @@ public class SubjectListPage : UIPage
         {
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
-                var t = i;
-
                 // A click on the page already shown is ignored, so no request is sent again.
                 if (pageNumber == i + (pageListNumber - 1) * 10)
                 {

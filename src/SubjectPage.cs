@@ -33,7 +33,7 @@ public class SubjectPage : UIPage
     private GameObject pageGroup;
     private int page;
     private int pageNumber;
-    private int maxPageCount = 2147483647;
+    private int maxPageCount = int.MaxValue;
     private List<GameObject> subObjList = new List<GameObject>();
     private string encryptToken = string.Empty;
     private List<SubjectItem> subItemList = new List<SubjectItem>();
@@ -122,8 +122,6 @@ public class SubjectPage : UIPage
         {
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
-                var t = i;
-
                 // Clicking the page already shown sends no new request.
                 if (pageNumber == i + (pageListNumber - 1) * 10)
                 {
@@ -226,13 +224,13 @@ public class SubjectPage : UIPage
     private void GetSubjectData(string data)
     {
         isFrist = false;
-        var subtData = JsonUtility.FromJson<SubjectData>(data);
-        SubjectModel[] subList = subtData.data;
+        var subjectData = JsonUtility.FromJson<SubjectData>(data);
+        SubjectModel[] subList = subjectData.data;
         // Total pages at twelve per page, rounded up: 25 collections gives 3 pages.
-        page = (int)Math.Ceiling(int.Parse(subtData.total.ToString()) / (double)12);
+        page = (int)Math.Ceiling(subjectData.total / 12.0);
         LogUtil.Log("++++++++++++++++++++++++++page" + page);
         // Groups of ten page buttons: 3 pages gives 1 group.
-        pageListSize = (int)Math.Ceiling(page / (double)10);
+        pageListSize = (int)Math.Ceiling(page / 10.0);
         LogUtil.Log("++++++++++++++++++++++++++pageListSize" + pageListSize);
         PageManage();
         // Relies on the server returning at most twelve entries, one per slot in subItemList.
