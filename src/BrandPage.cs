@@ -134,7 +134,6 @@ public class BrandPage : UIPage
         for (int i = 1; i < pageGroup.transform.childCount - 1; i++)
         {
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn == false) continue;
-            int curIndex = i;
             // Returning when the chosen page is already current avoids a second request, since
             // toggles in a group fire for both the old and the new button.
             if (this.pageNumber == i + (pageListNumber - 1) * 10)                   
@@ -227,9 +226,9 @@ public class BrandPage : UIPage
     private void GetBrandData(string data)
     {
         isFrist = false;
-        BrandData BrandData = JsonUtility.FromJson<BrandData>(data);
+        BrandData result = JsonUtility.FromJson<BrandData>(data);
         
-        BrandModel[] brandData = BrandData.data;
+        BrandModel[] brandData = result.data;
 
         
         // AppConst.BrandNumber is the 1-based global page and BrandListNumber the 1-based group of

@@ -139,10 +139,10 @@ public class Collectpage : UIPage
     private void GetCollectData(string Collectdata)
     {
         LogUtil.Log("++++++++++++++++++++++++++Collectdata" + Collectdata);
-            LocalRecordData re = JsonUtility.FromJson<LocalRecordData>(Collectdata);
+            LocalRecordData recordData = JsonUtility.FromJson<LocalRecordData>(Collectdata);
               LogUtil.Log("   ++++++++++++++++++++++++++pageNumberCollect" + pageNumber); 
                // Number of pages: 17 items gives ceil(17/8) = 3 pages.
-               page = (int)Math.Ceiling (re.data.Length / 8d);;
+               page = (int)Math.Ceiling (recordData.data.Length / 8d);
                
         
                   LogUtil.Log("++++++++++++++++++++++++++page" + page);
@@ -155,19 +155,19 @@ public class Collectpage : UIPage
         int count = 0;
         // Items on the current page: with 17 items on page 3, 17 - 16 = 1 item; earlier pages cap
         // at 8.
-        if (re.data.Length - (pageNumber - 1) * 8 > 8)
+        if (recordData.data.Length - (pageNumber - 1) * 8 > 8)
         {
             count = 8;
         }
         else
         {
-            count = re.data.Length - (pageNumber - 1) * 8;
+            count = recordData.data.Length - (pageNumber - 1) * 8;
         }
         for (int i = 0; i < count; i++)
         {
             // Maps slot i to the absolute index i + 8*(pageNumber-1), so slot 0 on page 2 is item
             // 8.
-            channelItemList[i].InitItem(re.data[i + 8 * (pageNumber - 1)]);
+            channelItemList[i].InitItem(recordData.data[i + 8 * (pageNumber - 1)]);
         }
         
     }
@@ -202,7 +202,6 @@ public class Collectpage : UIPage
         {
             if (pageGroup.transform.GetChild(index).GetComponent<Toggle>().isOn)
             {
-                int j = index;
                 // Re-selecting the page already shown does not reload the list.
                 if (pageNumber == index + (pageListNumber - 1) * 10)
                 {

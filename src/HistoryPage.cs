@@ -144,20 +144,20 @@ public class HistoryPage : UIPage
         pageListNumber = 1;
         InputManager.OnEscapeClick += OnClickBack;
 
-        RequestCollectRecommend();
+        RequestHistoryList();
         // Flipping the first toggle raises onValueChanged; only the change to on reaches the page
         // logic.
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
     }
-    private void RequestCollectRecommend()
+    private void RequestHistoryList()
     {
         ClearItems();
 
-        string jsonASK = BaseDevice.GetDevice().GetWitchHistory();
+        string historyData = BaseDevice.GetDevice().GetWitchHistory();
         // An empty history string leaves the items cleared and the pager unchanged.
-        if (jsonASK.Length > 0)
+        if (historyData.Length > 0)
         {
-            GetHistoryData(jsonASK);
+            GetHistoryData(historyData);
         }
     }
     public override void Hide()
@@ -165,11 +165,10 @@ public class HistoryPage : UIPage
         InputManager.OnEscapeClick -= OnClickBack;
         base.Hide();
     }
-    private void GetHistoryData(string Collectdata)
+    private void GetHistoryData(string historyData)
     {
-        LogUtil.Log("++++++++++++++++++++++++++Collectdata" + Collectdata);
-        string jsonPack = Collectdata;
-        LocalRecordData data = JsonUtility.FromJson<Galrinex.VrPlayer.Model.LocalRecordData>(jsonPack);
+        LogUtil.Log("++++++++++++++++++++++++++Collectdata" + historyData);
+        LocalRecordData data = JsonUtility.FromJson<LocalRecordData>(historyData);
         LogUtil.Log("++++++++++++++++++++++++++pageNumberCollect" + pageNumber);
         // Example: 19 records give 3 pages and 1 page group; 101 records give 13 pages and 2
         // groups.
@@ -188,7 +187,7 @@ public class HistoryPage : UIPage
         else
         {
             num = data.data.Length - (pageNumber - 1) * 8;
-        };
+        }
         for (int i = 0; i < num; i++)
         {
             channelItemList[i].InitItem(data.data[i + 8 * (pageNumber - 1)]);
@@ -221,10 +220,9 @@ public class HistoryPage : UIPage
         {
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
-                int k = i;
                 if (pageNumber == i + (pageListNumber - 1) * 10) { return; }
                 pageNumber = i + (pageListNumber - 1) * 10;
-                RequestCollectRecommend();
+                RequestHistoryList();
             }
         }
 
