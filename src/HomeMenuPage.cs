@@ -318,8 +318,8 @@ public class HomeMenuPage : UIPage
     /// </summary>
     public static void MenuSwitch()
     {
-        GameObject videoPlayPage = GameObject.Find("UIRoot/WorldRoot/DetailsPage(Clone)");
-        if (videoPlayPage == null || !videoPlayPage.activeSelf)
+        GameObject detailsPage = GameObject.Find("UIRoot/WorldRoot/DetailsPage(Clone)");
+        if (detailsPage == null || !detailsPage.activeSelf)
         {
             MenuSmall();
         }

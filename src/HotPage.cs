@@ -48,10 +48,10 @@ public class HotPage : UIPage
 
         encryptToken = Utils.EncryptToken();
 
-        var hemePageCurve = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUI.CurvedUISettings>();
-        if (hemePageCurve != null)
+        var curvedUISettings = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUI.CurvedUISettings>();
+        if (curvedUISettings != null)
         {
-            hemePageCurve.AddEffectToChildren();
+            curvedUISettings.AddEffectToChildren();
         }
     }
 
@@ -85,8 +85,8 @@ public class HotPage : UIPage
             hotItemList[i].Clear();
         }
 
-        RecommandData init = JsonUtility.FromJson<RecommandData>(data);
-        HotModel model = init.data;
+        RecommandData recommandData = JsonUtility.FromJson<RecommandData>(data);
+        HotModel model = recommandData.data;
         Resource[] resouce_info = model.resources;
         // Fills min(tiles, resources): 7 tiles and 4 resources fill 4, 7 tiles and 10 resources
         // fill 7.

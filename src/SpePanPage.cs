@@ -28,7 +28,7 @@ public class SpePanPage : UIPage
     private List<Text> txtName = new List<Text>();
     private List<GameObject> img = new List<GameObject>();
 
-    private int spe;
+    private int speItemCount;
     private int channelIndex = 0;
     private int pageListNumber;
     private int pageListSize;
@@ -91,27 +91,27 @@ public class SpePanPage : UIPage
 
         for (int i = 0; i < 4; i++)
         {
-            GameObject item = transform.Find("SpecialPanel/GridGroup/SpecialItem" + i).gameObject;
-            specialItemList.Add(item);
-            if (item == null)
+            GameObject specialItem = transform.Find("SpecialPanel/GridGroup/SpecialItem" + i).gameObject;
+            specialItemList.Add(specialItem);
+            if (specialItem == null)
             {
                 continue;
             }
-            SpecialItem item1 = new SpecialItem(item);
-            speItemList.Add(item1);
+            SpecialItem item = new SpecialItem(specialItem);
+            speItemList.Add(item);
   
         }
         for (int i = 0; i < 4; i++)
         {
-            GameObject item1 = specialItemList[i].transform.FindChild("SpecialListItem").gameObject;
-            spePanItemList.Add(item1);
-            if (item1 == null)
+            GameObject spePanItem = specialItemList[i].transform.FindChild("SpecialListItem").gameObject;
+            spePanItemList.Add(spePanItem);
+            if (spePanItem == null)
             {
                 continue;
             }
 
-            ChannelListItem item2 = new ChannelListItem(item1);
-            itemList.Add(item2);
+            ChannelListItem item = new ChannelListItem(spePanItem);
+            itemList.Add(item);
         }
 
         for (int i = 0; i < 4; i++)
@@ -293,7 +293,7 @@ public class SpePanPage : UIPage
             }
         }
         // Stores the number of filled slots so GetChannelData wraps channelIndex within them.
-        spe = size;
+        speItemCount = size;
         if (data.data.Length > 0)
         {
             for (int i = 0; i < size; i++)
@@ -328,11 +328,11 @@ public class SpePanPage : UIPage
     /// <summary>
     /// 频道返回
     /// </summary>
-    private void GetChannelData(DataModel data1)
+    private void GetChannelData(DataModel data)
     {
         // Replies are assumed to arrive in request order, as each one fills the slot at
         // channelIndex and then advances it.
-        InfoModel[] dataList = data1.data;
+        InfoModel[] dataList = data.data;
         btnEntry[channelIndex].gameObject.SetActive(false);
         btnEntry[channelIndex].enabled = true;
 
@@ -340,7 +340,7 @@ public class SpePanPage : UIPage
         // Only the first returned item is shown, so an empty reply would fail here.
         itemList[channelIndex].InitItem(dataList[0]);
         channelIndex++;
-        if (channelIndex >= spe)
+        if (channelIndex >= speItemCount)
         {
             channelIndex = 0;
         }
