@@ -45,8 +45,8 @@ public class ChannelListPage : UIPage {
 		parameters.Add ("token", encryptToken);
 		parameters.Add ("platform", BaseDevice.GetDevice().GetPlateform());
 		parameters.Add ("version", BaseDevice.GetDevice().GetAppVersion());
-		string url_ = "http://api.videoservice.example/v2/channel/vrchannel";
-		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelListData));
+		string url = "http://api.videoservice.example/v2/channel/vrchannel";
+		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, parameters, GetChannelListData));
 	}
 
 	/// <summary>

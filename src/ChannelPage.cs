@@ -100,19 +100,18 @@ public class ChannelPage : UIPage {
 		parameters.Add ("version", BaseDevice.GetDevice().GetAppVersion());
 		// Page and size sit in the path, e.g. channel 12, page 3, size 8 gives
 		// ".../videosets/12/3/8".
-		string url_ = "http://api.videoservice.example/v2/channel/videosets/" + channelId + "/" + pageNumber.ToString () + "/" + pageSize.ToString ();
-		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url_, parameters, GetChannelData));
+		string url = "http://api.videoservice.example/v2/channel/videosets/" + channelId + "/" + pageNumber.ToString () + "/" + pageSize.ToString ();
+		UIRoot.Instance.StartCoroutine(WebRequest.POST<DataModel>(url, parameters, GetChannelData));
 	}
 
 
 	private void GetChannelData(DataModel data) {
 		txtPage.text = string.Format ("第{0}页", pageNumber);
 		btnPrePage.enabled = pageNumber > 1 ? true : false;
-		int max_num = 8;
 		// A short page is treated as the last one: next is disabled and each empty slot gets a
 		// blank name, no click and the default texture. Exactly eight items keeps next enabled
 		// even when nothing follows.
-		if (data.data.Length < max_num) {
+		if (data.data.Length < pageSize) {
 			btnNextPage.enabled = false;
 			for (int i = 0; i < 8; i++) {
 				if (i >= data.data.Length) {

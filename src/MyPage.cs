@@ -116,7 +116,7 @@ public class MyPage : Galrinex.VrPlayer.Internal.UIPage
         //页数btn
         for (int i = 0; i < 10; i++)
         {
-            Toggle toggle = transform.Find("CachePage/Page/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();;
+            Toggle toggle = transform.Find("CachePage/Page/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();
             toggle.onValueChanged.AddListener(OnClickCachePageToggle);
             cacheTogglePageBtnList.Add(toggle);
             cachePageTxtList.Add(toggle.transform.FindChild("Text").GetComponent<Text>());
@@ -145,7 +145,7 @@ public class MyPage : Galrinex.VrPlayer.Internal.UIPage
         //页数btn
         for (int i = 0; i < 10; i++)
         {
-            Toggle toggle = transform.Find("NativePage/Page/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();;
+            Toggle toggle = transform.Find("NativePage/Page/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle>();
             toggle.onValueChanged.AddListener(OnClickNativePageToggle);
             nativeTogglePageBtnList.Add(toggle);
             nativePageTxtList.Add(toggle.transform.FindChild("Text").GetComponent<Text>());
