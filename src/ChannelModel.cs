@@ -9,14 +9,14 @@ public class ChannelModel : BaseModel
     public string Sort { get; private set; }
 
     /// <summary>
-    /// `a` chooses the field set: name and unity_logo, or title, logo2 and count. Sort is set only
-    /// in the second case.
+    /// `isChannel` chooses the field set: a channel's name and unity_logo, or title, logo2 and count.
+    /// Sort is set only in the second case.
     /// </summary>
-    public ChannelModel(InfoModel data, bool a)
+    public ChannelModel(InfoModel data, bool isChannel)
     {
         Id = data.id.ToString();
 
-        if (a)
+        if (isChannel)
         {
             Title = data.name.ToString();
             ImgUrl = data.unity_logo.ToString();

@@ -10,9 +10,9 @@ public class LatestModel : BaseModel
 {
     public Advertisement ad;
 
-    public LatestModel(InfoModel data, bool a)
+    public LatestModel(InfoModel data, bool isMedia)
     {
-        if (a)
+        if (isMedia)
         {
             Id = data.id.ToString();
             Title = data.name.ToString();
@@ -64,9 +64,9 @@ public class LatestModel : BaseModel
     /// <summary>
     /// Unlike the InfoModel constructor, this one copies no ad, so `ad` stays null.
     /// </summary>
-    public LatestModel(LatestInfoModel data, bool a)
+    public LatestModel(LatestInfoModel data, bool isMedia)
     {
-        if (a)
+        if (isMedia)
         {
             Id = data.id.ToString();
             Title = data.name.ToString();
@@ -129,7 +129,7 @@ public class LatestModel : BaseModel
     public string Director { get; private set; }
 
     /// <summary>
-    /// Never assigned in this class. Time and Number are set only by the first constructor's `a`
+    /// Never assigned in this class. Time and Number are set only by the first constructor's `isMedia`
     /// branch.
     /// </summary>
     public string Actors { get; private set; }
