@@ -83,17 +83,17 @@ public class HotItem
 
     protected void OnClickItem()
     {
-		HomeToDetailsData j_data=new HomeToDetailsData ();
+		HomeToDetailsData data=new HomeToDetailsData ();
 		AppConst.panoChildID=null;
-		j_data.videoId=ItemData.media_id;
-		j_data.title=ItemData.title;
-		j_data.videoImg=CacheImage;
-		j_data.vSetId=ItemData.id;
-        j_data.imgURL = ItemData.image;
-        j_data.info=ItemData.media.desc;
-        j_data.tags=ItemData.media.tags;
-       j_data.isRecommand=true;
-			UIManager.ShowPage<DetailsPage>(j_data);
+		data.videoId=ItemData.media_id;
+		data.title=ItemData.title;
+		data.videoImg=CacheImage;
+		data.vSetId=ItemData.id;
+        data.imgURL = ItemData.image;
+        data.info=ItemData.media.desc;
+        data.tags=ItemData.media.tags;
+       data.isRecommand=true;
+			UIManager.ShowPage<DetailsPage>(data);
 			
 			// Resets the item's depth to z = 0 and hides the cover after the details page is
 			// shown.
@@ -117,7 +117,7 @@ public class HotItem
         AppConst.panoChildID = null;
         AppConst.threeID = null;
         PanoramaPage.isFirst=false;
-        DetailsPlay j_play=new DetailsPlay();
-        j_play.Play(ItemData, CacheImage);
+        DetailsPlay detailsPlay=new DetailsPlay();
+        detailsPlay.Play(ItemData, CacheImage);
     }
 }

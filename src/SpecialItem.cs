@@ -33,10 +33,10 @@ public class SpecialItem{
         // The poster keeps its own placeholder in the same way.
         DefaultSpeImage = imageSpe.texture;
         logo = obj.transform.FindChild("SpecialListItem/ImgChannel/Logo").gameObject;
-        UnityEngine.Transform tempTra= obj.transform.FindChild("SpecialListItem/TxtName");
-        if (null != tempTra)
+        UnityEngine.Transform nameTransform= obj.transform.FindChild("SpecialListItem/TxtName");
+        if (null != nameTransform)
         {
-            txtName = tempTra.GetComponent<Text>();
+            txtName = nameTransform.GetComponent<Text>();
         }
         btnEntrySpe = obj.transform.FindChild("SpecialListItem/BtnEntry").GetComponent<Button>();
     }
@@ -205,8 +205,8 @@ public class SpecialItem{
         AppConst.panoChildID = null;
         AppConst.threeID = null;
         PanoramaPage.isFirst = false;
-        DetailsPlay detaiPlay = new DetailsPlay();
-        detaiPlay.Play(SpeItemData, CacheImage);
+        DetailsPlay detailsPlay = new DetailsPlay();
+        detailsPlay.Play(SpeItemData, CacheImage);
 
     }
 

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Model;
 /// <summary>
-/// Sunject view's item
+/// Subject view's item
 /// </summary>
 public class SubjectItem{
 
@@ -27,10 +27,10 @@ public class SubjectItem{
         // The prefab's texture serves as the placeholder and is the one texture the destroy checks
         // leave alone.
         DefaultImage = image.texture;
-        UnityEngine.Transform tempTra = obj.transform.FindChild("TitleTxt");
-        if (null != tempTra)
+        UnityEngine.Transform titleTransform = obj.transform.FindChild("TitleTxt");
+        if (null != titleTransform)
         {
-            txtName = tempTra.GetComponent<Text>();
+            txtName = titleTransform.GetComponent<Text>();
         }
         txtSubTitle = obj.transform.FindChild("SubTitleTxt").GetComponent<Text>();
         btnEntry = obj.transform.FindChild("BtnEntry").GetComponent<Button>();
@@ -156,14 +156,14 @@ public class SubjectItem{
             return;
         }
         this.txtName.text = ItemData.title;
-        string addn=ItemData.sub_title;
+        string subTitle=ItemData.sub_title;
         // A subtitle longer than 10 characters keeps its first 9 plus "...", so a 15-character
         // subtitle shows as 9 characters and "..."; one of exactly 10 is kept whole. A null
         // sub_title throws.
-        if (addn.Length > 10)
+        if (subTitle.Length > 10)
         {
-            addn =addn.Substring(0, 9) + "...";
+            subTitle =subTitle.Substring(0, 9) + "...";
         }
-        txtSubTitle.text = addn;
+        txtSubTitle.text = subTitle;
     }//SetVideoName()
 }//class SubjectItem
