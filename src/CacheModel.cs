@@ -8,7 +8,7 @@ public class CacheModel : BaseModel
 {
 
     public string ImgUrl { get; private set; }
-    public string CurState1 { get; private set; }
+    public string CurState { get; private set; }
     public string Title { get; private set; }
     public string Speed { get; private set; }
     public string Pecent { get; private set; }
@@ -28,7 +28,7 @@ public class CacheModel : BaseModel
             ImgUrl = data.image.ToString();
         }
         LogUtil.Log("视频图片地址" + ImgUrl);
-        CurState1 = data.curState.ToString();
+        CurState = data.curState.ToString();
         Title = data.title.ToString();
         // The first matching suffix wins, checked in this order. A title with none of them
         // defaults to "vr".
@@ -81,9 +81,9 @@ public class CacheModel : BaseModel
         }
 
         LogUtil.Log("+++++++++++++++++++++++this.Title" + Title);
-        // CurState1 must parse as an int, or this throws. In state 3, Speed and Pecent are not
+        // CurState must parse as an int, or this throws. In state 3, Speed and Pecent are not
         // read and stay null.
-        if (int.Parse(CurState1) != 3)
+        if (int.Parse(CurState) != 3)
         {
             Speed = data.speed.ToString();
             LogUtil.Log("+++++++++++++++++++++++this.Speed" + Speed);
