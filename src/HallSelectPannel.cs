@@ -190,14 +190,14 @@ public class HallSelectPannel
     {
         get
         {
-            int num = 0;
+            int pageCount = 0;
             if (PageMaxNum != 0)
             {
-                num = TotalNum / PageMaxNum;
-                num = TotalNum % PageMaxNum > 0 ? num + 1 : num;
+                pageCount = TotalNum / PageMaxNum;
+                pageCount = TotalNum % PageMaxNum > 0 ? pageCount + 1 : pageCount;
             }
-            LogUtil.Log("==========num==========" + num);
-            return num;
+            LogUtil.Log("==========num==========" + pageCount);
+            return pageCount;
         }
     }
     private void RefreshRoomByPageNum()
@@ -222,13 +222,13 @@ public class HallSelectPannel
     private void QQGroupData(string data)
     {
         QQGroupData model = JsonUtility.FromJson<QQGroupData>(data);
-        QQGroup[] temp = model.data;
-        for (int i = 0; i < temp.Length; i++)
+        QQGroup[] groups = model.data;
+        for (int i = 0; i < groups.Length; i++)
         {
             // Only the first group with status "0" is appended; the loop stops there.
-            if (temp[i].status.Equals("0"))
+            if (groups[i].status.Equals("0"))
             {
-                tipsTxt.text = tipsTxt.text + "\n" + temp[i].number;
+                tipsTxt.text = tipsTxt.text + "\n" + groups[i].number;
                 return;
             }
         }
@@ -411,15 +411,15 @@ public class GroupItem
     /// </summary>
     void RefeshBtn()
     {
-        if (Convert.ToInt32(roomModel.auserNum) > 34)
+        if (roomModel.auserNum > 34)
         {
             SetBtnState(false, true, "房间已满");
         }
-        else if (Convert.ToInt32(roomModel.auserNum) <= 4)
+        else if (roomModel.auserNum <= 4)
         {
             SetBtnState(true, false, "进入房间");
         }
-        else if (Convert.ToInt32(roomModel.auserNum) > 4)
+        else if (roomModel.auserNum > 4)
         {
             SetBtnState(true, false, "旁观");
         }
@@ -449,7 +449,7 @@ public class GroupItem
                 itemTran.GetChild(i).GetChild(j).gameObject.SetActive(false);
             }
             // Slots at or past vuserNum show the empty marker instead of an avatar.
-            if (i < Convert.ToInt32(roomModel.vuserNum))
+            if (i < roomModel.vuserNum)
             {
                 GameObject head = itemTran.GetChild(i).GetChild(0).gameObject;
                 head.SetActive(true);
