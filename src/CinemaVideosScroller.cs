@@ -29,14 +29,14 @@ public class CinemaVideosScroller : MonoBehaviour
     
     private void OnDisable()
     {
-        CinemaHallProxy.Instance.OnPlaybillRespond -= new Action<PlaybillData>(this.OnViewDataUpdated);
+        CinemaHallProxy.Instance.OnPlaybillRespond -= OnViewDataUpdated;
     }
 
     public void Init()
     {
         // Subscribing before the request means a playbill answer cannot be missed; OnDisable
         // removes the handler again.
-        CinemaHallProxy.Instance.OnPlaybillRespond += new Action<PlaybillData>(this.OnViewDataUpdated);
+        CinemaHallProxy.Instance.OnPlaybillRespond += OnViewDataUpdated;
         CinemaHallProxy.Instance.RequestPlaybill(CinemaRoomProxy.Instance.HallId);
     }
 
@@ -155,9 +155,7 @@ public class CinemaVideosScroller : MonoBehaviour
     {
         if (txt.Length > 8)
         {
-            string str1 = txt.Substring(0, 7) + "...";
-            
-            return (str1);
+            return txt.Substring(0, 7) + "...";
         }
         else
         {
