@@ -29,8 +29,7 @@ public class CinemaLoginProxy
             // themselves.
             Model = JsonUtility.FromJson<ServerData>(data);
             LogUtil.Log("==============登录信息==========="+data);
-            ServerData serverData = JsonUtility.FromJson<ServerData>(data);
-            if (string.Equals(serverData.message, "Success"))
+            if (string.Equals(Model.message, "Success"))
             {
                 LogUtil.Log("=====登录成功======");
             }

@@ -204,7 +204,6 @@ public class CinemaRoomProxy
     /// </summary>
     public UserData GetUser(string userId)
     {
-        UserData result;
         UserData[] normals = Model.room.nusers;
         for (int i = 0; i < normals.Length; i++)
         {
@@ -221,8 +220,7 @@ public class CinemaRoomProxy
                 return vips[i];
             }
         }
-        result = null;
-        return result;
+        return null;
     }
 
     /// <summary>
