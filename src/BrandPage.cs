@@ -161,7 +161,7 @@ public class BrandPage : UIPage
     }
     private void PageManage()
     {
-        btnPrePage.enabled = pageListNumber <= 1 ? false : true;
+        btnPrePage.enabled = pageListNumber > 1;
         LogUtil.Log("+++++++pageListNumber" + pageListNumber);
         for (int i = 0; i < 10; i++)
         {

@@ -107,7 +107,7 @@ public class ChannelPage : UIPage {
 
 	private void GetChannelData(DataModel data) {
 		txtPage.text = string.Format ("第{0}页", pageNumber);
-		btnPrePage.enabled = pageNumber > 1 ? true : false;
+		btnPrePage.enabled = pageNumber > 1;
 		// A short page is treated as the last one: next is disabled and each empty slot gets a
 		// blank name, no click and the default texture. Exactly eight items keeps next enabled
 		// even when nothing follows.

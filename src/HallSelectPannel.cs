@@ -103,7 +103,7 @@ public class HallSelectPannel
         LogUtil.Log("频道列表数" + channelModel.schoolarea.Length);
         // The expand button appears only when there are more channels than the top row shows (its
         // children less the all-rooms toggle), e.g. 4 channels with 4 top children shows it.
-        addBtn.gameObject.SetActive(channelModel.schoolarea.Length > upTran.childCount - 1 && (channelModel.schoolarea.Length != 0) ? true : false);
+        addBtn.gameObject.SetActive(channelModel.schoolarea.Length > upTran.childCount - 1 && channelModel.schoolarea.Length != 0);
         // The loop covers every entry in channels (top children minus the all toggle, plus panel
         // children); extra schoolarea entries beyond that are not shown.
         for (int i = 0; i < upTran.childCount + seleclPanel.childCount - 1; i++)

@@ -240,7 +240,7 @@ public class HistoryPage : UIPage
     }
     private void PageManage()
     {
-        btnPrePage.enabled = pageListNumber > 1 ? true : false;
+        btnPrePage.enabled = pageListNumber > 1;
         LogUtil.Log("+++++++pageListNumber" + pageListNumber);
         for (int i = 0; i < 10; i++)
         {

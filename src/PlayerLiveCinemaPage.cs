@@ -128,7 +128,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         btnSpriteTemp[6] = btnOpenRealtimeVoice.image.sprite;
         btnSpriteTemp[7] = tempBtnCloseRealtimeVoice.image.sprite;
         btnOpenRealtimeTalkSprState = btnOpenRealtimeVoice.spriteState;
-        btnCloseRealtimeTalkSprState = tempBtnCloseRealtimeVoice.spriteState; ;
+        btnCloseRealtimeTalkSprState = tempBtnCloseRealtimeVoice.spriteState;
         btnOpenRealtimeVoice.onClick.AddListener(OnRealtimeTalkSwitch);
 
         tempBtnCloseRealtimeVoice.gameObject.SetActive(false);

@@ -230,7 +230,7 @@ public class SubjectListPage : UIPage
 
         // The Button is disabled and its Image is also greyed and made non-raycast, so a gaze
         // pointer on the curved canvas neither hits it nor shows it as active.
-        btnPrePage.enabled = (pageListNumber > 1 ? true : false);
+        btnPrePage.enabled = pageListNumber > 1;
         LogUtil.Log("+++++++pageListNumber" + pageListNumber);
         for (int i = 0; i < 10; i++)
         {

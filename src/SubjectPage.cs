@@ -152,7 +152,7 @@ public class SubjectPage : UIPage
     private void PageManage()
     {
 
-        btnPrePage.enabled = (pageListNumber > 1 ? true : false);
+        btnPrePage.enabled = pageListNumber > 1;
         LogUtil.Log("+++++++pageListNumber" + pageListNumber);
         for (int i = 0; i < 10; i++)
         {
